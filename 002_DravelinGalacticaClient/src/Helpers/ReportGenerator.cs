@@ -1,0 +1,36 @@
+using System.Xml.XPath;
+using System.Xml.Xsl;
+using System.Management;
+
+using Dravelin.Shared;
+using Dravelin.Shared.Networking;
+using Dravelin.Shared.Forms.Networking;
+using Dravelin.Shared.Networking.Logging;
+using Dravelin.Shared.Utils.Threading;
+using Dravelin.Shared.Utils;
+
+
+namespace Dravelin.Galactica.Client.Helpers
+{
+	internal delegate void ReportCompletedEventHandler
+		(object sender, ReportCompletedEventArgs e);
+
+	/// <summary>
+	/// Succeeded is 0, so the enum's default value reads as success.
+	/// </summary>
+	internal enum ReportCompletedStatus
+	{
+		Succeeded,
+		Failed,
+		Cancelled  
+	}
+
+	/// <summary>
+	/// Tells which phase the report work is in.
+	/// </summary>
+	internal enum TypeOfReportWorking
+	{
+		RequestingServer,
+		SavingToFile
+	}
+}

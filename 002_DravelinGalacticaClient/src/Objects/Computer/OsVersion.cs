@@ -1,0 +1,21 @@
+using System.Management;
+using Dravelin.Shared.Networking.Logging;
+using Dravelin.Shared.Utils;
+
+using Dravelin.Shared.Forms.Security;
+using Dravelin.Shared.Networking;
+using Dravelin.Shared.Forms.Networking;
+
+namespace Dravelin.Galactica.Client.Objects.Computer
+{
+	internal enum OsVersion : int
+	{
+		Unknown,
+		[LatestSp(4)] Win2K,
+		[LatestSp(2)] WinXP,
+		/// <summary>
+		/// Win2K is 1 and WinXP is 2. Win2K3 is fixed at 4, which leaves 3 unassigned.
+		/// </summary>
+		[LatestSp(1)] Win2K3 = 4
+	};
+}

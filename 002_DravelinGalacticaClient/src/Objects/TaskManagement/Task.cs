@@ -1,0 +1,44 @@
+using System;
+
+namespace Dravelin.Galactica.Client.Objects.TaskManagement {
+	/// <summary>
+	/// Class holding the state of a task
+	/// </summary>
+	class Task {
+		/// <summary>
+		/// No value is assigned on creation, so the start time is DateTime.MinValue until set.
+		/// </summary>
+		private DateTime startTime;
+
+		/// <summary>
+		/// Start time of the task
+		/// </summary>
+		internal DateTime StartTime {
+			get { return startTime; }
+			set { startTime = value; }
+		}
+
+		private TaskState state;
+
+		/// <summary>
+		/// The current state of the task
+		/// </summary>
+		internal TaskState State {
+			get { return state; }
+			set { state = value; }
+		}
+
+		/// <summary>
+		/// The field holds the value; Information_ is the property that exposes it.
+		/// </summary>
+		private string Information;
+
+		/// <summary>
+		/// Information about the current task
+		/// </summary>
+		internal string Information_ {
+			get { return Information; }
+			set { Information = value; }
+		}
+	}
+}

@@ -1,0 +1,64 @@
+#region Using
+using System;
+using Dravelin.Shared;
+using Dravelin.Galactica.Client.Objects.File;
+using Dravelin.Galactica.Client.Objects.Net;
+using Dravelin.Galactica.Client.Objects.Computer;
+using Dravelin.Galactica.Client.Helpers;
+using Dravelin.Galactica.Client.Gui;
+using Dravelin.Galactica.Client.Objects;
+using Dravelin.Shared.Utils;
+using Dravelin.Galactica.Client.Gui.StaticMethods;
+using Dravelin.Galactica.Client.Utils;
+using Dravelin.Galactica.Client.Exceptions;
+#endregion
+
+namespace Dravelin.Galactica.Client.Tools.Commands
+{
+    /// <summary>
+    /// Represents End of a Command Event Args
+    /// </summary>
+    internal class CommandCompletedEventArgs : EventArgs
+    {
+        #region private variables
+        private CommandCompletedStatus status;
+        private object result;
+        private Exception error;
+        #endregion
+
+        #region Ctor
+
+        public CommandCompletedEventArgs(CommandCompletedStatus status, object result, Exception error)
+        {
+            this.status = status;
+            this.result = result;
+            this.error = error;
+        }
+
+        #endregion
+
+        #region Properties
+        /// <summary>
+        /// Command completed status
+        /// </summary>
+        public CommandCompletedStatus Status
+        {
+            get { return status; }
+        }
+
+
+        /// <summary>
+        /// Command completed result
+        /// </summary>
+        public object Result
+        {
+            get { return result; }
+        }
+
+        public Exception Error
+        {
+            get { return error; }
+        }
+        #endregion
+    }
+}

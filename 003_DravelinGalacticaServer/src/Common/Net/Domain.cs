@@ -1,0 +1,9 @@
+using System;
+
+namespace Dravelin.Galactica.Server.Common.Net
+{
+  [Serializable]
+  class Domain : NetObject
+  {
+  }
+}

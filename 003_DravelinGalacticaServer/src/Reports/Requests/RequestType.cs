@@ -1,0 +1,17 @@
+using System;
+using Dravelin.Galactica.Server.Common.Xml;
+
+namespace Dravelin.Galactica.Server.Reports.Requests
+{
+	/// <summary>
+	/// Serializable; implicit values mean new kinds go at the end.
+	/// </summary>
+	[Serializable]
+	public enum RequestType
+	{
+		LatestOptimization,
+		All,
+		ByJobs,
+		ByProjectMachines
+	}
+}

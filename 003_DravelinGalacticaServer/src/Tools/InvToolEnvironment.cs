@@ -1,0 +1,27 @@
+using Dravelin.Galactica.Server.Common.Net;
+using Dravelin.Galactica.Server.Common.Xml;
+using Dravelin.Galactica.Server.Net;
+using Dravelin.Infra.Utils;
+
+namespace Dravelin.Galactica.Server.Tools
+{
+	interface InvToolEnvironment
+	{
+		Computer HostServer { get; }
+	}
+	
+	/// <summary>
+	/// Values are explicit, so they stay fixed when entries are added.
+	/// </summary>
+	enum TaskStatus
+	{
+		NotStarted = 0,	
+		Running = 1,
+	
+		Succeeded = 2,
+		Failed = 3,
+		Stopped = 4,
+		StopPending = 5,
+		Paused = 6
+	}
+}
