@@ -1,0 +1,32 @@
+using System.Text;
+
+namespace Dravelin.Shared.Utils
+{
+    /// <summary>
+    /// Builds a tool's command line: named parameters as /name:"value", bare values quoted.
+    /// </summary>
+    public class CommandLineBuilder
+    {
+        private readonly StringBuilder commandLine = new StringBuilder();
+
+        public void AppendParam(string name, string value)
+        {
+            commandLine.AppendFormat(" /{0}:{1}", name, Quote(value));
+        }
+
+        public void AppendParamValue(string value)
+        {
+            commandLine.Append(' ').Append(Quote(value));
+        }
+
+        private static string Quote(string value)
+        {
+            return "\"" + value + "\"";
+        }
+
+        public override string ToString()
+        {
+            return commandLine.ToString().TrimStart();
+        }
+    }
+}
