@@ -14,7 +14,7 @@ namespace Dravelin.Shared.Utils
         private static string file;
 
         /// <summary>
-        /// Full path of the current log file.
+        /// Full path of the current log file; a program may name another before it logs.
         /// </summary>
         public static string File
         {
@@ -28,6 +28,7 @@ namespace Dravelin.Shared.Utils
                 }
                 return file;
             }
+            set { file = value; }
         }
 
         public static void Debug(string message) { Write("DEBUG", message); }

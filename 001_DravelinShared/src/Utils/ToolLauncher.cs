@@ -38,5 +38,14 @@ namespace Dravelin.Shared.Utils
                 count += read;
             return count;
         }
+
+        /// <summary>
+        /// Waits for the tool to end; returns its exit code.
+        /// </summary>
+        public int WaitForExit()
+        {
+            process.WaitForExit();
+            return process.ExitCode;
+        }
     }
 }

@@ -1,8 +1,6 @@
 using System.Threading;
 using Dravelin.Galactica.Server.Common.Net;
 using Dravelin.Galactica.Server.Tools;
-using Dravelin.Infra.Utils;
-using Dravelin.Infra.TraceLogger;
 using Dravelin.Galactica.Server.Events;
 
 namespace Dravelin.Galactica.Server.Jobs

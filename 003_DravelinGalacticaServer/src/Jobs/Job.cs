@@ -319,7 +319,7 @@ namespace Dravelin.Galactica.Server.Jobs
         public bool IsLifeTimeExpired()
         {
             //Don't need to run one time job after start time
-            if (this.schedule.ReccurrenceSettings.RecurrenceType == RecurrenceType.None &&
+            if (this.schedule.ReccurrenceSettings.RecurrenceType == JobRecurrenceType.Once &&
                 schedule.StartDateTime < DateTime.Now && !isStarted)
             {
                 return true;

@@ -529,8 +529,8 @@ namespace Dravelin.Galactica.Server.Jobs
             if (CommandCompleted != null)
             {
                 CommandCompleted(this, new CommandCompletedEventArgs(e.Error == null ?
-                    (e.Cancelled ? CommandCompletedStatus.CANCELLED : CommandCompletedStatus.SUCCESS) :
-                    CommandCompletedStatus.FAILED, e.Error == null && !e.Cancelled ? e.Result : null, e.Error));
+                    (e.Cancelled ? CommandCompletedStatus.Cancelled : CommandCompletedStatus.Succeeded) :
+                    CommandCompletedStatus.Failed, e.Error == null && !e.Cancelled ? e.Result : null, e.Error));
             }
 
             if (e.Error != null)

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 using Dravelin.Shared;
+using Dravelin.Shared.License.Enums;
 
 namespace Dravelin.Galactica.Server.Licensing
 {
@@ -46,6 +47,13 @@ namespace Dravelin.Galactica.Server.Licensing
 		/// <summary>
 		/// Constructor for the exceptions which are passed from the other domain, thread, or different machine
 		/// </summary>
+		/// <summary>
+		/// Constructor for a refusal of the licence service; its response codes have the values of
+		/// ActivationErrorCode.
+		/// </summary>
+		/// <param name="responseCode">Response code of the licence service</param>
+		public GalacticaActivationException(LicenseServerResponseCode responseCode) : this((ActivationErrorCode)responseCode) {}
+
 		[SecurityPermissionAttribute(SecurityAction.Demand, SerializationFormatter = true)]
 		public GalacticaActivationException(SerializationInfo info, StreamingContext context) : base(info, context)
 		{

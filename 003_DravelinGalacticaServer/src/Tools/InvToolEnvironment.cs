@@ -1,7 +1,4 @@
 using Dravelin.Galactica.Server.Common.Net;
-using Dravelin.Galactica.Server.Common.Xml;
-using Dravelin.Galactica.Server.Net;
-using Dravelin.Infra.Utils;
 
 namespace Dravelin.Galactica.Server.Tools
 {

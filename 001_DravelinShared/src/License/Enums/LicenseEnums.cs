@@ -35,7 +35,8 @@ namespace Dravelin.Shared.License.Enums
         CheckOut = 1,
         UncheckOut = 2,
         CheckIn = 3,
-        SetActivationResponse = 4
+        SetActivationResponse = 4,
+        GetActivation = 5
     }
 
     /// <summary>

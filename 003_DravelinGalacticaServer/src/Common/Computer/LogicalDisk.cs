@@ -1,5 +1,4 @@
 using System;
-using Dravelin.Galactica.Server.Common.OS;
 
 namespace Dravelin.Galactica.Server.Common.Computer
 {

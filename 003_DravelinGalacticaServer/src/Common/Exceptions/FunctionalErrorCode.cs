@@ -37,7 +37,8 @@ namespace Dravelin.Galactica.Server.Common.Exceptions
         RepositoryAddedToJob,
 		ProjectItemsAddedToJobs,
 		VmIsSuspended,
-		IncompleteJobOptimization
+		IncompleteJobOptimization,
+		MachineAlreadyOptimized
 	}
 
 	/// <summary>

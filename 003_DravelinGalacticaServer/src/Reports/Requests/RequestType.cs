@@ -1,5 +1,4 @@
 using System;
-using Dravelin.Galactica.Server.Common.Xml;
 
 namespace Dravelin.Galactica.Server.Reports.Requests
 {

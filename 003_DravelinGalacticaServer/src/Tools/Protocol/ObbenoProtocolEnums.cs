@@ -15,6 +15,8 @@ namespace Dravelin.Galactica.Server.Tools.Protocol
 			/// The default is WaitIfServerOffline, which has the value 1.
 			/// </summary>
 			DefaultProtocolOptions = (1),
+			// the licence service is reached over UDP, as client or server side
+			InvpUdpClientOrServerSide = 4,
 		}
 
 		/// <summary>

@@ -1,19 +1,8 @@
 #region Using
 using System;
-using Dravelin.Shared;
-using Dravelin.Galactica.Client.Objects.File;
-using Dravelin.Galactica.Client.Objects.Net;
-using Dravelin.Galactica.Client.Objects.Computer;
-using Dravelin.Galactica.Client.Helpers;
-using Dravelin.Galactica.Client.Gui;
-using Dravelin.Galactica.Client.Objects;
-using Dravelin.Shared.Utils;
-using Dravelin.Galactica.Client.Gui.StaticMethods;
-using Dravelin.Galactica.Client.Utils;
-using Dravelin.Galactica.Client.Exceptions;
 #endregion
 
-namespace Dravelin.Galactica.Client.Tools.Commands
+namespace Dravelin.Galactica.Server.Tools.Commands
 {
     /// <summary>
     /// Represents End of a Command Event Args

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Dravelin.Galactica.Client.Objects.Computer
+namespace Dravelin.Galactica.Server.Common.Computer
 {
     /// <summary>
     /// List of logical disks with lookup by name and a deep clone.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Dravelin.Galactica.Client.Objects.Security
+namespace Dravelin.Galactica.Server.Common.Security
 {
     /// <summary>
     /// Represent the credential of user machine for authorization.
