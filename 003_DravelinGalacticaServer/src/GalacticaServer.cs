@@ -482,14 +482,16 @@ namespace Dravelin.Galactica.Server
         public void UpdateJob(IJob job)
         {
             Job stored = GetExistingJob(job.ID);
+            List<VirtualMachineId> machines = new List<VirtualMachineId>(job.Machines);
+            List<RepositoryId> repositories = new List<RepositoryId>(job.Repositories);
             lock (sync)
             {
                 stored.Name = job.Name;
                 stored.Schedule = job.Schedule;
                 stored.Machines.Clear();
-                stored.Machines.AddRange(job.Machines);
+                stored.Machines.AddRange(machines);
                 stored.Repositories.Clear();
-                stored.Repositories.AddRange(job.Repositories);
+                stored.Repositories.AddRange(repositories);
                 stored.Flush();
             }
             stored.SetupTimer();

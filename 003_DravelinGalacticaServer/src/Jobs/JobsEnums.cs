@@ -2,16 +2,13 @@ using System;
 
 namespace Dravelin.Galactica.Server.Jobs
 {
-	/// <summary>
-	/// The client's run radio values 0 to 4 are cast straight to this enum, 0 being Once.
-	/// </summary>
 	public enum JobRecurrenceType
 	{
-		Once = 0,
-		EveryDay = 1,
-		EveryWeek = 2,
-		EveryMonth = 3,
-		EveryYear = 4
+		Once,
+		EveryDay,
+		EveryWeek,
+		EveryMonth,
+		EveryYear
 	}
 
 	/// <summary>

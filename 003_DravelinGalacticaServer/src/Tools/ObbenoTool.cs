@@ -19,6 +19,7 @@ namespace Dravelin.Galactica.Server.Tools
 		private readonly string sessionId;
 		private readonly InvToolEnvironment environment;
 		private IntPtr protocolSession = IntPtr.Zero;
+		private bool running;
 
 		protected ObbenoTool(ObbenoUtility utility, string sessionId, InvToolEnvironment environment)
 		{
@@ -54,6 +55,7 @@ namespace Dravelin.Galactica.Server.Tools
 			string toolPath = Path.Combine(Path.GetDirectoryName(typeof(ObbenoTool).Assembly.Location), exeFile.FileName);
 			Log.InfoFormat("Launch {0} {1}", toolPath, arguments);
 			ToolLauncher launcher = new ToolLauncher();
+			running = true;
 			try
 			{
 				launcher.LaunchLocalTool(toolPath, arguments, true);
@@ -66,6 +68,7 @@ namespace Dravelin.Galactica.Server.Tools
 			{
 				lock (this)
 				{
+					running = false;
 					if (protocolSession != IntPtr.Zero)
 						ObbenoProtocol.ReleaseProtocol(protocolSession);
 					protocolSession = IntPtr.Zero;
@@ -73,13 +76,17 @@ namespace Dravelin.Galactica.Server.Tools
 			}
 		}
 
-		private bool Ask(ObbenoToolProtocolEnums.ObbenoToolAskCode code)
+		/// <summary>
+		/// Sends an ask to the running tool; with the wait option it waits for a tool that is still
+		/// starting.
+		/// </summary>
+		private bool Ask(ObbenoToolProtocolEnums.ObbenoToolAskCode code, ObbenoProtocolEnums.ObbenoProtocolOptions options)
 		{
-			if (protocolSession == IntPtr.Zero &&
+			if (!running || (protocolSession == IntPtr.Zero &&
 				!ObbenoProtocol.InitProtocolClient(utility, environment.HostServer == null ? "." : environment.HostServer.Name, sessionId,
-					(int)ObbenoProtocolEnums.ObbenoProtocolOptions.ExitIfServerNotReady, out protocolSession))
+					(int)options, out protocolSession)))
 				return false;
-			return ObbenoProtocol.SendProtocolAsk(protocolSession, (int)code);
+			return ObbenoProtocol.SetProtocolOptions(protocolSession, options) && ObbenoProtocol.SendProtocolAsk(protocolSession, (int)code);
 		}
 
 		/// <summary>
@@ -89,7 +96,7 @@ namespace Dravelin.Galactica.Server.Tools
 		{
 			lock (this)
 			{
-				if (!Ask(ObbenoToolProtocolEnums.ObbenoToolAskCode.GetStatus))
+				if (!Ask(ObbenoToolProtocolEnums.ObbenoToolAskCode.GetStatus, ObbenoProtocolEnums.ObbenoProtocolOptions.ExitIfServerNotReady))
 					return null;
 				int size = Marshal.SizeOf(typeof(ObbenoToolContainers.ResponseToolStatus));
 				IntPtr buffer = Marshal.AllocCoTaskMem(size);
@@ -113,7 +120,7 @@ namespace Dravelin.Galactica.Server.Tools
 		{
 			lock (this)
 			{
-				if (!Ask(ObbenoToolProtocolEnums.ObbenoToolAskCode.BreakExecution))
+				if (!Ask(ObbenoToolProtocolEnums.ObbenoToolAskCode.BreakExecution, ObbenoProtocolEnums.ObbenoProtocolOptions.WaitIfServerOffline))
 					throw new InvException("Couldn't ask the tool to break its execution.");
 			}
 		}
