@@ -91,7 +91,16 @@ namespace Dravelin.Galactica.Server.Jobs
                     Job.JobMachineId jobMachineId = new Job.JobMachineId();
                     jobMachineId.jobId = job.ID;
                     jobMachineId.machineId = machineId;
-                    running.Optimizers.Add(new VMachineOptimizer(jobMachineId));
+                    try
+                    {
+                        running.Optimizers.Add(new VMachineOptimizer(jobMachineId));
+                    }
+                    catch (Exception)
+                    {
+                        // The job doesn't run: those waiting for its end are told now.
+                        InvokeCompleteHandlers(job);
+                        throw;
+                    }
                 }
                 foreach (IVMOptimizer optimizer in running.Optimizers)
                 {
@@ -192,22 +201,27 @@ namespace Dravelin.Galactica.Server.Jobs
             }
             SendNotice(failed, body.ToString(), lastStatistics);
 
-            JobCompletedEventHandler handlers;
             lock (this)
-            {
                 runningJobs.Remove(job.ID);
-                completeHandlers.TryGetValue(job.ID, out handlers);
-                completeHandlers.Remove(job.ID);
-            }
-            JobCompletedEventArgs args = new JobCompletedEventArgs(job, false);
-            if (handlers != null)
-                handlers(args);
+            InvokeCompleteHandlers(job);
             if (GalacticaServer.Instance().GetJob(job.ID) == job)
             {
                 GalacticaServer.Instance().RaiseJobCompleted(job, false);
                 job.SetupTimer();
             }
             Log.InfoFormat("Job {0} completed", job.ID);
+        }
+
+        private void InvokeCompleteHandlers(Job job)
+        {
+            JobCompletedEventHandler handlers;
+            lock (this)
+            {
+                completeHandlers.TryGetValue(job.ID, out handlers);
+                completeHandlers.Remove(job.ID);
+            }
+            if (handlers != null)
+                handlers(new JobCompletedEventArgs(job, false));
         }
 
         private static void SendNotice(bool failed, string body, IOptimizationStatistics statistics)
