@@ -68,7 +68,7 @@ namespace Dravelin.Galactica.Client
                     LogClientFinish();
                 }
             }
-            catch (System.Net.Sockets.SocketException exc)
+            catch (Exception exc) when (exc is SocketException || exc is System.Runtime.Remoting.RemotingException)
             {
                 Log.Error(exc);
                 InvMessageBox.ShowError(null, Translator.GetString("Error_ServerUnavailable"), StandardDialogTitle());
@@ -124,7 +124,7 @@ namespace Dravelin.Galactica.Client
             }
             catch (GalacticaActivationException exc)
             {
-                if (exc.ErrorCode == ActivationErrorCode.NotConnected || exc.ErrorCode == ActivationErrorCode.RequestRejected)
+                if (exc.ErrorCode == ActivationErrorCode.LicenseServiceIsNotRunning || exc.ErrorCode == ActivationErrorCode.RemoteConnectionIsNotAccepted)
                     throw new InvException(Translator.GetString("ActivationErrorCode_" + exc.ErrorCode));
 
                 // A fresh activator is given to the wizard, and that same instance supplies the

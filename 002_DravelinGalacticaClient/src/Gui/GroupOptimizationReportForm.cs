@@ -369,7 +369,7 @@ namespace Dravelin.Galactica.Client.Gui
 
             // Success needs both statistics and a result equal to EXIT_SUCCESS. A missing result
             // counts as not successful.
-            bool successful = statisticsFoundBool && (statistics.OptimizationResult == CompletedProgressStatus.EXIT_SUCCESS);
+            bool successful = statisticsFoundBool && (statistics.OptimizationResult == CompletedProgressStatus.Success);
             if (successful)
             {
                 item.Appearance.Image = GuiResources.GetPropertyImage("tick");

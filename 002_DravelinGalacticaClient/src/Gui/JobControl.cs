@@ -1088,7 +1088,7 @@ namespace Dravelin.Galactica.Client.Gui
                             }
                             catch (GalacticaLicenseException ex)
                             {
-                                if (ex.ErrorCode == LicenseErrorCode.NumberVirtualMachinesExceedsLimit)
+                                if (ex.ErrorCode == LicenseErrorCode.RestrictOptimizationsCountInOneRun)
                                 {
                                     MainForm.Instance().ShowExceptionNotification(Translator.GetString(string.Format("LicenseErrorCode_{0}", ex.ErrorCode)));
                                 }

@@ -376,7 +376,7 @@ namespace Dravelin.Galactica.Client.Gui
             if (ObbenoProtocol.IsFreeware() != 0 && path.IndexOf("\\\\") == 0) // base path notation
             {
                 MainForm.Instance().HandleStandardException(
-                    new GalacticaDesktopEditionException(DesktopEditionErrorCode.CANT_SCAN_NETWORK)
+                    new GalacticaDesktopEditionException(DesktopEditionErrorCode.NoRemoteOptimization)
                 );
                 return;
             }

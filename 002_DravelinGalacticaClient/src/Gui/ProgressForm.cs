@@ -379,12 +379,12 @@ namespace Dravelin.Galactica.Client.Gui
 
 		private void OnJobCompletedImpl(JobCompletedEventArgs e)
 		{
-			// If fewer passes completed than planned, the job is reported as Completed. For
-			// example, with iterationCount 3 and two completions the result is Completed.
+			// If fewer passes completed than planned, the job is reported as Incomplete. For
+			// example, with iterationCount 3 and two completions the result is Incomplete.
 			ProcessOptimizationEnd(
 				iteration == iterationCount ? 
 				resultStatus : 
-				CompletedProgressStatus.Completed);
+				CompletedProgressStatus.Incomplete);
 		}
 
 		private void ProcessOptimizationEnd(CompletedProgressStatus status)

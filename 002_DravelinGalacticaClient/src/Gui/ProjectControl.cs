@@ -704,7 +704,7 @@ namespace Dravelin.Galactica.Client.Gui
                 if (MainForm.Instance().DesktopEdition)
                 {
                     // Show computer browser tip
-                    Tip.Show("NetworkBrowserDesktop", false, null, !ObbenoProtocol.IsFreeware());
+                    Tip.Show("NetworkBrowserDesktop", false, null, ObbenoProtocol.IsFreeware() == 0);
                 }
                 else
                 {

@@ -162,8 +162,8 @@ namespace Dravelin.Galactica.Client.Tools
             if (CommandCompleted != null)
             {
                 CommandCompleted(this,
-                    new CommandCompletedEventArgs(e.Error != null ? CommandCompletedStatus.Error :
-                                                     (e.Cancelled ? CommandCompletedStatus.Cancelled : CommandCompletedStatus.Success),
+                    new CommandCompletedEventArgs(e.Error != null ? CommandCompletedStatus.Failed :
+                                                     (e.Cancelled ? CommandCompletedStatus.Cancelled : CommandCompletedStatus.Succeeded),
                                                      ((e.Error == null && !e.Cancelled) ? e.Result : null),
                                                      e.Error)
                                                      );

@@ -207,7 +207,11 @@ namespace Dravelin.Galactica.Server.Jobs
             if (GalacticaServer.Instance().GetJob(job.ID) == job)
             {
                 GalacticaServer.Instance().RaiseJobCompleted(job, false);
-                job.SetupTimer();
+                // A job that will not run again, such as a run started by hand, goes.
+                if (job.IsLifeTimeExpired())
+                    GalacticaServer.Instance().RemoveJob(job);
+                else
+                    job.SetupTimer();
             }
             Log.InfoFormat("Job {0} completed", job.ID);
         }

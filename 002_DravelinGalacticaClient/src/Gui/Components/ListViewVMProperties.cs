@@ -200,7 +200,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
 			if( machine != null )
 			{
 				Items[0].SubItems[0].Value = machine.Path;
-				Items[1].SubItems[0].Value = machine.Type == Dravelin.Galactica.Server.VirtualMachineType.VMWare ? Dravelin.Shared.Utils.Translator.GetString( GetType(),"VMWare" ) : Dravelin.Shared.Utils.Translator.GetString( GetType(),"VirtualPC" );
+				Items[1].SubItems[0].Value = machine.Type == SystemType.VMWare ? Dravelin.Shared.Utils.Translator.GetString( GetType(),"VMWare" ) : Dravelin.Shared.Utils.Translator.GetString( GetType(),"VirtualPC" );
 				Items[2].SubItems[0].Value = machine.LastOptimizationDate;
 
 				// An empty date means the machine was never optimized. The date and result rows

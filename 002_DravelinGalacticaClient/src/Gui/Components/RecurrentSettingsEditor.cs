@@ -808,7 +808,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
             // already returned true.
             switch (recurrenceSettings.RecurrenceType)
             {
-                case JobRecurrenceType.Day:
+                case JobRecurrenceType.EveryDay:
                     if (recurrenceSettings.DayType == JobDayType.Weekday)
                     {
                         if ((int)dailyRadioGroup.Value == 0)
@@ -818,7 +818,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
                         return true;
                     break;
 
-                case JobRecurrenceType.Week:
+                case JobRecurrenceType.EveryWeek:
                     // Each check box is compared with its own bit of WeekDaysPattern. For example,
                     // if the stored pattern has Monday and Friday set, unticking Friday counts as
                     // a change.
@@ -833,7 +833,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
                         return true;
                     break;
 
-                case JobRecurrenceType.Month:
+                case JobRecurrenceType.EveryMonth:
                     // A DayNumber of -1 marks the "The <count> <day>" form. Any other value is the
                     // day of the month.
                     if (recurrenceSettings.DayNumber == -1)
@@ -848,7 +848,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
                         return true;
                     break;
 
-                case JobRecurrenceType.Year:
+                case JobRecurrenceType.EveryYear:
                     if (recurrenceSettings.DayNumber == -1)
                     {
                         // The month combo values 0 to 11 are compared directly with the integer
@@ -889,7 +889,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
                 recurrenceSettings.RecurrenceType = (JobRecurrenceType)runRadioGroup.Value;
                 switch (recurrenceSettings.RecurrenceType)
                 {
-                    case JobRecurrenceType.Day:
+                    case JobRecurrenceType.EveryDay:
                         if ((int)dailyRadioGroup.Value == 1)
                             recurrenceSettings.DayType = JobDayType.Weekday;
                         else
@@ -901,7 +901,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
                         }
                         break;
 
-                    case JobRecurrenceType.Week:
+                    case JobRecurrenceType.EveryWeek:
                         recurrenceSettings.WeekNumber = (int)weeklyNumericBox.Value;
                         // Ticked days are OR-ed into one bitmask. Monday and Friday ticked gives
                         // Monday | Friday, and nothing ticked gives 0.
@@ -915,7 +915,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
                             (weeklySaturdayCheckBox.Checked ? (int)JobWeekDaysPattern.Saturday : 0);
                         break;
 
-                    case JobRecurrenceType.Month:
+                    case JobRecurrenceType.EveryMonth:
                         if ((int)monthlyRadioGroup.Value == 1)
                         {
                             // Storing -1 selects this form when the schedule is loaded again.
@@ -933,7 +933,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
                         }
                         break;
 
-                    case JobRecurrenceType.Year:
+                    case JobRecurrenceType.EveryYear:
                         if ((int)yearRadioGroup.Value == 1)
                         {
                             recurrenceSettings.DayNumber = -1;
@@ -1003,7 +1003,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
 
                     switch (recurrenceSettings.RecurrenceType)
                     {
-                        case JobRecurrenceType.Day:
+                        case JobRecurrenceType.EveryDay:
                             if (recurrenceSettings.DayType == JobDayType.Weekday)
                                 dailyRadioGroup.Value = 1;
                             else
@@ -1013,7 +1013,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
                             }
                             break;
 
-                        case JobRecurrenceType.Week:
+                        case JobRecurrenceType.EveryWeek:
                             weeklyNumericBox.Value = recurrenceSettings.WeekNumber;
                             weeklySundayCheckBox.Checked = ((recurrenceSettings.WeekDaysPattern & (int)JobWeekDaysPattern.Sunday) != 0);
                             weeklyMondayCheckBox.Checked = ((recurrenceSettings.WeekDaysPattern & (int)JobWeekDaysPattern.Monday) != 0);
@@ -1024,7 +1024,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
                             weeklySaturdayCheckBox.Checked = ((recurrenceSettings.WeekDaysPattern & (int)JobWeekDaysPattern.Saturday) != 0);
                             break;
 
-                        case JobRecurrenceType.Month:
+                        case JobRecurrenceType.EveryMonth:
                             if (recurrenceSettings.DayNumber == -1)
                             {
                                 monthlyRadioGroup.Value = 1;
@@ -1041,7 +1041,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
                             }
                             break;
 
-                        case JobRecurrenceType.Year:
+                        case JobRecurrenceType.EveryYear:
                             if (recurrenceSettings.DayNumber == -1)
                             {
                                 yearRadioGroup.Value = 1;
@@ -1074,7 +1074,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
         private bool CurrentSettingsCorrect()
         {
             JobRecurrenceType recurrenceType = (JobRecurrenceType)runRadioGroup.Value;
-            if (recurrenceType == JobRecurrenceType.Week &&
+            if (recurrenceType == JobRecurrenceType.EveryWeek &&
                 !(weeklySundayCheckBox.Checked ||
                 weeklyMondayCheckBox.Checked ||
                 weeklyTuesdayCheckBox.Checked ||
