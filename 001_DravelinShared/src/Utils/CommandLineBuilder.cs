@@ -3,7 +3,7 @@ using System.Text;
 namespace Dravelin.Shared.Utils
 {
     /// <summary>
-    /// Builds a tool's command line: named parameters as /name:"value", bare values quoted.
+    /// Builds a tool's command line: named parameters as /name:"value".
     /// </summary>
     public class CommandLineBuilder
     {
@@ -12,11 +12,6 @@ namespace Dravelin.Shared.Utils
         public void AppendParam(string name, string value)
         {
             commandLine.AppendFormat(" /{0}:{1}", name, Quote(value));
-        }
-
-        public void AppendParamValue(string value)
-        {
-            commandLine.Append(' ').Append(Quote(value));
         }
 
         private static string Quote(string value)

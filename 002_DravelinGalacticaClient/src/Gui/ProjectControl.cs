@@ -23,7 +23,7 @@ using Dravelin.Galactica.Client.Helpers.Messaging;
 using Dravelin.Galactica.Server;
 using Dravelin.Galactica.Server.Licensing;
 using Dravelin.Galactica.Server.Tools.Protocol;
-using Dravelin.Galactica.Client.Tools.Commands;
+using Dravelin.Galactica.Server.Tools.Commands;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinTree;
 using Infragistics.Win.UltraWinEditors;

@@ -6,7 +6,7 @@ using Dravelin.Shared.Utils;
 
 namespace Dravelin.Galactica.Client.Tools
 {
-    using Commands;
+    using Dravelin.Galactica.Server.Tools.Commands;
 
     /// <summary>
     /// Calls OptimizeTool to run OptimizeParams command

@@ -1,7 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 using System.ComponentModel;
-using Dravelin.Galactica.Client.Tools.Commands;
+using Dravelin.Galactica.Server.Tools.Commands;
 using Dravelin.Galactica.Client.Gui;
 using Dravelin.Shared.Utils;
 using Dravelin.Shared;
@@ -36,14 +36,7 @@ namespace Dravelin.Galactica.Client.Tools
 
 		private string GetCommandForOptimizing(OptimizeParams args)
 		{
-			/*
-			 idProfile
-			 idVMachine
-			  */
-			CommandLineBuilder commandLineBuilder = new CommandLineBuilder();
-			commandLineBuilder.AppendParamValue(args.IdProfile.ToString());
-			commandLineBuilder.AppendParamValue(args.IdVMachine.ToString());
-			return commandLineBuilder.ToString();
+			return args.CommandLine;
 		}
 
 		/// <summary>
