@@ -3,7 +3,6 @@ using Infragistics.Win.UltraWinSchedule;
 using Dravelin.Shared.Forms.Helpers;
 using Dravelin.Shared.Forms.Drawing;
 using System.ComponentModel;
-using Dravelin.Shared.Misc;
 
 namespace Dravelin.Shared.Forms {
 	/// <summary>

@@ -6,7 +6,6 @@ using Infragistics.Win.UltraWinEditors;
 using Dravelin.Shared.Forms.Drawing;
 using Dravelin.Shared.Forms.Filters;
 using Dravelin.Shared.Forms.Helpers;
-using Dravelin.Shared.Forms.Enums;
 
 namespace Dravelin.Shared.Forms
 {

@@ -106,7 +106,8 @@ namespace Dravelin.Shared.Forms
 			Assembly entryAssembly = Assembly.GetEntryAssembly();
 			// The icon is looked up as "<default namespace of the entry assembly>.icon.ico". If
 			// there is no such resource, the stream is null and the form keeps its current icon.
-			using (Stream iconStream = entryAssembly.GetManifestResourceStream(InvApplication.GetDefaultNamespace(entryAssembly) + ".icon.ico"))
+			// A host without an entry assembly (such as a test runner) gives no icon either.
+			using (Stream iconStream = entryAssembly == null ? null : entryAssembly.GetManifestResourceStream(InvApplication.GetDefaultNamespace(entryAssembly) + ".icon.ico"))
 			{
 				if (iconStream != null)
 				{

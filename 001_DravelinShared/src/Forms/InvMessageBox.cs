@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Dravelin.Shared.Misc;
 using System.Media;
 using Dravelin.Shared.Forms.Helpers;
 

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinTree;
 using Infragistics.Win;
-using Dravelin.Shared.Forms.Enums;
 using Dravelin.Shared.Forms.Drawing;
 using Dravelin.Shared.Forms.Helpers;
 using Dravelin.Shared.Forms.Filters;

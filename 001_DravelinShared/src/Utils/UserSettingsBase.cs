@@ -17,6 +17,7 @@ namespace Dravelin.Shared.Utils
         private static readonly string KeyActivationProxySettings = "KeyActivationProxySettings";
         private static readonly string KeyActivationServiceLocation = "KeyActivationServiceLocation";
         private static readonly string KeyShowTips = "KeyShowTips";
+        private static readonly string KeyShowBalloonTips = "KeyShowBalloonTips";
         private static readonly string KeyInvisibleTips = "KeyInvisibleTips";
         private static readonly string KeyMainWindowLocation = "KeyMainWindowLocation";
         private static readonly string KeyMainWindowSize = "KeyMainWindowSize";
@@ -107,6 +108,15 @@ namespace Dravelin.Shared.Utils
         {
             get { return (bool)GetValue(KeyShowTips, true); }
             set { SetValue(KeyShowTips, value, true); }
+        }
+
+        /// <summary>
+        /// Whether the hints of the main window's pages are shown.
+        /// </summary>
+        public bool ShowBalloonTips
+        {
+            get { return (bool)GetValue(KeyShowBalloonTips, true); }
+            set { SetValue(KeyShowBalloonTips, value, true); }
         }
 
         /// <summary>

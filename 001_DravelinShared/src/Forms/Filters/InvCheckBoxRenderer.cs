@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Infragistics.Win;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using Dravelin.Shared.Misc;
 using Dravelin.Shared.Forms.Drawing;
 using System.Drawing.Imaging;
 

@@ -1,5 +1,4 @@
 using Infragistics.Win;
-using Dravelin.Shared.Misc;
 using System.Drawing;
 
 namespace Dravelin.Shared.Forms.Filters {

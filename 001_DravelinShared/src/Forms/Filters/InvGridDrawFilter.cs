@@ -2,7 +2,6 @@ using Infragistics.Win;
 using System.Drawing;
 using System.Drawing.Imaging;
 using Infragistics.Win.UltraWinGrid;
-using Dravelin.Shared.Misc;
 using Dravelin.Shared.Forms.Helpers;
 
 namespace Dravelin.Shared.Forms.Filters {

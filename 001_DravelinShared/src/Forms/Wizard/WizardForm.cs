@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Dravelin.Shared.ComponentModel;
 using Dravelin.Shared.Forms.Drawing;
 using Dravelin.Shared.Forms.Globalization;
 using Dravelin.Shared.Forms.Helpers;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Text.RegularExpressions;
 using Dravelin.Shared.Forms;
 using Dravelin.Shared.Forms.Globalization;
-using Dravelin.Shared.Forms.Validators;
 using Dravelin.Shared.Utils;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinEditors;

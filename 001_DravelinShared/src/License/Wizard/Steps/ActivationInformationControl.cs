@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Dravelin.Shared.ComponentModel;
 using Dravelin.Shared.Forms;
 using Dravelin.Shared.Forms.Globalization;
 using Dravelin.Shared.Utils;

@@ -5,7 +5,6 @@ using Dravelin.Shared.Forms;
 using Infragistics.Win;
 using Dravelin.Shared.Forms.Drawing;
 using Dravelin.Shared.Forms.Globalization;
-using Dravelin.Shared.Forms.Validators;
 using Dravelin.Shared.Utils;
 
 namespace Dravelin.Shared.License.Wizard.Steps

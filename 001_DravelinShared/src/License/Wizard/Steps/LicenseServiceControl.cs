@@ -6,7 +6,6 @@ using Infragistics.Win;
 using Infragistics.Win.UltraWinEditors;
 using Dravelin.Shared.Forms.Drawing;
 using Dravelin.Shared.Forms.Globalization;
-using Dravelin.Shared.Forms.Validators;
 
 namespace Dravelin.Shared.License.Wizard.Steps
 {
