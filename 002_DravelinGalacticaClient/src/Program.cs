@@ -13,13 +13,11 @@ using Dravelin.Shared.Utils;
 using Dravelin.Shared.Forms.Wizard;
 using Dravelin.Shared.License.Wizard;
 using Dravelin.Galactica.Server.Licensing;
-using Dravelin.Galactica.Client.Dialogs;
 using System.Net.Sockets;
 using System.Text;
 
 using Dravelin.Galactica.Server.Tools.Protocol;
 
-using Dravelin.Galactica.Client.Licenses;
 using Dravelin.Galactica.Client.Properties;
 
 #endregion

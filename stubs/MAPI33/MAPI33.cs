@@ -41,7 +41,9 @@ namespace MAPI33
         [Flags]
         public enum FLAGS
         {
+            LOGON_UI = 0x1,
             USE_DEFAULT = 0x40,
+            NO_MAIL = 0x8000,
             NT_SERVICE = 0x10000,
             EXTENDED = 0x20
         }

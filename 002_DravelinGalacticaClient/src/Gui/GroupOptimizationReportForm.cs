@@ -4,11 +4,9 @@ using System.ComponentModel;
 using System.Text;
 
 using Dravelin.Shared.Forms;
-using Dravelin.Shared.Forms.DataGrid;
 using Dravelin.Shared.Utils;
 
 using Dravelin.Galactica.Client.Helpers;
-using Dravelin.Galactica.Common;
 using Dravelin.Galactica.Server;
 using Dravelin.Galactica.Server.Common;
 using Dravelin.Galactica.Server.Events;

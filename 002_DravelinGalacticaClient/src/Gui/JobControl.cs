@@ -11,11 +11,8 @@ using Dravelin.Galactica.Server.Common;
 using Dravelin.Galactica.Server.Common.Exceptions;
 using Dravelin.Galactica.Server.Licensing;
 using Dravelin.Galactica.Server.Tools.Protocol;
-using Dravelin.Galactica.Client.Common;
 using Dravelin.Galactica.Client.Gui.Components;
-using Dravelin.Galactica.Client.Gui.Common.Menus;
 using Dravelin.Galactica.Client.Objects.TaskManagement;
-using Dravelin.Galactica.Client.Utils.Controls;
 using Dravelin.Galactica.Client.Helpers;
 using Dravelin.Galactica.Client.Properties;
 using Project = Dravelin.Galactica.Client.Objects.TaskManagement.Project;
@@ -26,7 +23,6 @@ using Infragistics.Win.UltraWinListView;
 
 using Dravelin.Shared.Forms;
 using Dravelin.Shared.Utils;
-using Dravelin.Shared.Utils.Controls;
 using Dravelin.Shared.Forms.Tips;
 
 #endregion

@@ -6,8 +6,6 @@ using System.ComponentModel;
 using Dravelin.Shared;
 using Dravelin.Shared.Forms;
 using Dravelin.Shared.Utils;
-using Dravelin.Shared.Services;
-using Dravelin.Galactica.Client.Theme;
 using Dravelin.Galactica.Client.Objects;
 using Dravelin.Galactica.Server.Common.Exceptions;
 using Dravelin.Galactica.Server.Tools.Protocol;

@@ -19,7 +19,6 @@ using Dravelin.Galactica.Server.Common;
 using Dravelin.Galactica.Client.Objects.Net;
 using Dravelin.Galactica.Client.Helpers;
 using Dravelin.Galactica.Client.Objects.TaskManagement;
-using Dravelin.Galactica.Client.Helpers.Messaging;
 using Dravelin.Galactica.Server;
 using Dravelin.Galactica.Server.Licensing;
 using Dravelin.Galactica.Server.Tools.Protocol;

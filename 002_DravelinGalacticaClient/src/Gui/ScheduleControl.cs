@@ -11,7 +11,6 @@ using Dravelin.Galactica.Client.Gui;
 using Dravelin.Galactica.Client.Gui.Components;
 using Dravelin.Galactica.Client.Helpers;
 using Dravelin.Galactica.Server;
-using Dravelin.Galactica.Server.Core;
 using Dravelin.Galactica.Server.Licensing;
 
 using Dravelin.Shared.Forms;

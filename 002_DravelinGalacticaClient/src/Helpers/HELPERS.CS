@@ -15,6 +15,7 @@ using Dravelin.Galactica.Client.Utils;
 using Dravelin.Galactica.Server;
 using Dravelin.Galactica.Server.Common;
 using Dravelin.Galactica.Server.Licensing;
+using Dravelin.Galactica.Server.Common.Exceptions;
 using Dravelin.Shared.Forms;
 using Dravelin.Shared.Utils;
 using MAPI33;

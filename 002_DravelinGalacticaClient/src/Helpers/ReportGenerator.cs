@@ -3,10 +3,6 @@ using System.Xml.Xsl;
 using System.Management;
 
 using Dravelin.Shared;
-using Dravelin.Shared.Networking;
-using Dravelin.Shared.Forms.Networking;
-using Dravelin.Shared.Networking.Logging;
-using Dravelin.Shared.Utils.Threading;
 using Dravelin.Shared.Utils;
 
 

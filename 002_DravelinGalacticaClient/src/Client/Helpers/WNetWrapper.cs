@@ -3,7 +3,6 @@ using Dravelin.Galactica.Client.Objects.Net;
 using Dravelin.Galactica.Client.Objects;
 using System.Runtime.InteropServices;
 using Dravelin.Shared;
-using Dravelin.Shared.RemoteObjects;
 
 
 namespace Dravelin.Galactica.Client.Client.Helpers

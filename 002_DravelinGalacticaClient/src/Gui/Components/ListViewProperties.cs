@@ -12,6 +12,7 @@ using Dravelin.Galactica.Client.Gui.Dialogs;
 using Dravelin.Galactica.Client.Helpers;
 using Dravelin.Galactica.Server;
 using Dravelin.Galactica.Server.Projects;
+using Project = Dravelin.Galactica.Client.Objects.TaskManagement.Project;
 using System.Drawing;
 
 namespace Dravelin.Galactica.Client.Gui.Components

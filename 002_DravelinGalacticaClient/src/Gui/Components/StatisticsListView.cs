@@ -4,7 +4,6 @@ using System.Text;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinListView;
 using Dravelin.Galactica.Client.Helpers;
-using Dravelin.Galactica.Client.Gui.Forms;
 using Dravelin.Galactica.Client.Utils;
 using Dravelin.Shared.Forms;
 using Dravelin.Galactica.Server;

@@ -4,8 +4,6 @@ using Infragistics.Win.Misc;
 using Infragistics.Win.UltraWinEditors;
 using Dravelin.Shared.Forms;
 using Dravelin.Shared.Forms.Globalization;
-using Dravelin.Shared.Forms.Networking;
-using Dravelin.Shared.Networking.Logging;
 using Dravelin.Shared.Utils;
 using Dravelin.Galactica.Server.Projects;
 using System.Text;

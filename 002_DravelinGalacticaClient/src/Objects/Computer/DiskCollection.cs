@@ -4,9 +4,6 @@ using System.Management;
 using System.IO;
 
 using Dravelin.Shared;
-using Dravelin.Shared.Networking;
-using Dravelin.Shared.Forms.Networking;
-using Dravelin.Shared.Networking.Logging;
 using Dravelin.Shared.Utils;
 
 namespace Dravelin.Galactica.Client.Objects.Computer

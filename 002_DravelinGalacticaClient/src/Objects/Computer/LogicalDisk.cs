@@ -1,4 +1,5 @@
 using System;
+using OsInfo = Dravelin.Galactica.Server.Common.Computer.OsInfo;
 
 namespace Dravelin.Galactica.Client.Objects.Computer
 {

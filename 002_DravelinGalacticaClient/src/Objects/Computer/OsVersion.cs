@@ -1,10 +1,6 @@
 using System.Management;
-using Dravelin.Shared.Networking.Logging;
 using Dravelin.Shared.Utils;
 
-using Dravelin.Shared.Forms.Security;
-using Dravelin.Shared.Networking;
-using Dravelin.Shared.Forms.Networking;
 
 namespace Dravelin.Galactica.Client.Objects.Computer
 {

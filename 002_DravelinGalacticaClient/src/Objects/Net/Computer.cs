@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Sockets;
 
 using Dravelin.Galactica.Client.Objects.Computer;
+using OsVersion = Dravelin.Galactica.Server.Common.Computer.OsVersion;
 using Dravelin.Galactica.Client.Objects.Security;
 using Dravelin.Shared.Utils;
 using System.Collections.Generic;

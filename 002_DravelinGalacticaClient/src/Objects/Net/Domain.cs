@@ -4,10 +4,7 @@ using Infragistics.Win.UltraWinTree;
 using Dravelin.Galactica.Client.Gui;
 using Dravelin.Galactica.Client.Helpers;
 using Dravelin.Shared;
-using Dravelin.Shared.RemoteObjects;
 using Dravelin.Shared.Utils;
-using Dravelin.Galactica.Client.Exceptions;
-using Dravelin.Galactica.Client.Gui.StaticMethods;
 using Dravelin.Galactica.Client.Utils;
 
 namespace Dravelin.Galactica.Client.Objects.Net

@@ -1,7 +1,5 @@
 namespace Dravelin.Galactica.Client.Objects.TaskManagement
 {
-	using Dravelin.Shared.Networking;
-	using Dravelin.Shared.Networking.Logging;
 
 	/// <summary>
 	/// Values run 0 to 3 in declaration order, so Started is the default value.

@@ -11,7 +11,6 @@ using System.IO;
 
 using System;
 using System.Text;
-using Dravelin.Galactica.Server.Hypervisors;
 using Dravelin.Galactica.Client.Helpers;
 
 #endregion Using Directives
@@ -156,7 +155,7 @@ namespace Dravelin.Galactica.Client.Objects.TaskManagement
                             bool recreateNode = false;
                             foreach (Disk disk in this.virtualDisks)
                             {
-                                if (machine.VirtualDisks[i].CompareTo(disk.Path) == 0)
+                                if (((string)machine.VirtualDisks[i]).CompareTo(disk.Path) == 0)
                                 {
                                     recreateNode = true;
                                     break;
