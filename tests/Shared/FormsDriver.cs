@@ -81,5 +81,19 @@ namespace Dravelin.Tests.Shared
         {
             return (T)parent.Controls.Find(name, true)[0];
         }
+
+        /// <summary>
+        /// The first control of the type among the parent's controls, depth first; null if none.
+        /// </summary>
+        public static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control control in parent.Controls)
+            {
+                T found = control as T ?? Find<T>(control);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
     }
 }

@@ -93,6 +93,8 @@ namespace Dravelin.Galactica.Client.Gui
             buttonRun = new ToolStripButton(null, menuRun.Image, delegate { menuRun.PerformClick(); });
             buttonBrowse = new ToolStripButton(null, menuBrowse.Image, delegate { menuBrowse.PerformClick(); });
             toolStrip = new ToolStrip(buttonNewProject, buttonNewJob, buttonSave, new ToolStripSeparator(), buttonRun, buttonBrowse);
+            foreach (ToolStripItem button in toolStrip.Items)
+                button.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
 
             Controls.Add(tabControl);
             Controls.Add(toolStrip);
