@@ -52,7 +52,7 @@ namespace Dravelin.Galactica.Client
 			{	
 				Shared.Utils.Log.Error( ex );
 				
-				throw new ProductActivationException( Shared.Utils.Translator.GetString( "ActivationErrorCode_" + ex.ErrorCode ) );
+				throw new ProductActivationException( Shared.Utils.Translator.GetString( "ActivationErrorCode_" + ex.ErrorCode ), (int)ex.ErrorCode );
 			}
 		}
 

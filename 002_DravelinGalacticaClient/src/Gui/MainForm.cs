@@ -92,7 +92,8 @@ namespace Dravelin.Galactica.Client.Gui
             buttonSave = new ToolStripButton(null, null, delegate { menuSave.PerformClick(); });
             buttonRun = new ToolStripButton(null, menuRun.Image, delegate { menuRun.PerformClick(); });
             buttonBrowse = new ToolStripButton(null, menuBrowse.Image, delegate { menuBrowse.PerformClick(); });
-            toolStrip = new ToolStrip(buttonNewProject, buttonNewJob, buttonSave, new ToolStripSeparator(), buttonRun, buttonBrowse);
+            toolStrip = new ToolStrip();
+            toolStrip.Items.AddRange(new ToolStripItem[] { buttonNewProject, buttonNewJob, buttonSave, new ToolStripSeparator(), buttonRun, buttonBrowse });
             foreach (ToolStripItem button in toolStrip.Items)
                 button.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
 
