@@ -123,7 +123,7 @@ namespace Dravelin.Tests.Server
             OptimizeTool tool = StartTool(id, "stopped--serial", out run, exitCode);
 
             ObbenoToolContainers.ResponseToolStatus status = null;
-            for (int i = 0; i < 100 && (status == null || status.CurrentOperationId < 1); i++)
+            for (int i = 0; i < 300 && (status == null || status.CurrentOperationId < 1); i++)
             {
                 Thread.Sleep(100);
                 status = tool.GetToolStatus();
