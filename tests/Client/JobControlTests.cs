@@ -6,6 +6,7 @@ using Dravelin.Shared.Forms;
 using Dravelin.Shared.Utils;
 using Dravelin.Galactica.Client.Gui;
 using Dravelin.Galactica.Client.Gui.Components;
+using Dravelin.Galactica.Client.Objects.TaskManagement;
 using Dravelin.Galactica.Server;
 using Dravelin.Galactica.Server.Common;
 using Dravelin.Galactica.Server.Jobs;
@@ -64,6 +65,62 @@ namespace Dravelin.Tests.Client
                 Assert.Equal("Job 1", Assert.Single(Server.GetJobs()).Name);
                 Assert.Single(list.Items);
             });
+        }
+            [Fact]
+        public void AJobsWeeklyScheduleAndMachinesAreEditedAndSaved()
+        {
+            IProject project = Server.CreateProject("Lab");
+            IVirtualMachine first = Server.CreateMachine(project.ID, "first", MakeVmx("first", 1));
+            IVirtualMachine second = Server.CreateMachine(project.ID, "second", MakeVmx("second", 1));
+            DateTime monday = DateTime.Today.AddDays(7 + (8 - (int)DateTime.Today.DayOfWeek) % 7).AddHours(9.5);
+            Server.CreateJob("Weekly", monday);
+            bool showTips = InvApplication.UserSettings.ShowTips;
+            InvApplication.UserSettings.ShowTips = false;
+            try
+            {
+                FormsDriver.Run(() =>
+                {
+                    MainForm form;
+                    JobControl page = ShowPage<JobControl>(out form);
+                    RecurrentSettingsEditor editor = Field<RecurrentSettingsEditor>(page, "jobRecurrenceEditor");
+                    JobMachinesView machines = Field<JobMachinesView>(page, "machineListView");
+
+                    Field<InvRadioGroup>(editor, "runRadioGroup").Value = (int)JobRecurrenceType.EveryWeek;
+                    Field<InvNumericBox>(editor, "weeklyNumericBox").Value = 2;
+                    foreach (string day in new[] { "Sunday", "Monday", "Tuesday", "Wednesday", "Thursday", "Friday", "Saturday" })
+                        Field<InvCheckBox>(editor, "weekly" + day + "CheckBox").Checked = false;
+                    string refusal = FormsDriver.Answer(() => Field<ToolStripMenuItem>(form, "menuSave").PerformClick(), DialogResult.OK);
+                    Assert.Equal(Translator.GetString(typeof(JobControl), "IncorrectSchedule"), refusal);
+                    Field<InvCheckBox>(editor, "weeklyMondayCheckBox").Checked = true;
+                    Field<InvCheckBox>(editor, "weeklyWednesdayCheckBox").Checked = true;
+
+                    Field<InvButton>(page, "addMachineButton").PerformClick();
+                    VirtualMachineBrowserForm browser = Field<VirtualMachineBrowserForm>(page, "machineBrowser");
+                    ProfilesTreeView tree = Field<ProfilesTreeView>(browser, "machineTreeView");
+                    tree.ActiveNode = tree.Nodes[0].Nodes[0];
+                    Field<InvButton>(browser, "addMachineButton").PerformClick();
+                    DataObject dragged = new DataObject(new VirtualMachineBrowserForm.AddMachineEventArgs(new VirtualMachineId(project.ID, second.ID), "Lab", "second", SystemType.VMWare));
+                    typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(machines, new object[] { new DragEventArgs(dragged, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
+                    Assert.Equal(new[] { "first", "second" }, new[] { machines.Items[0].SubItems[0].Text, machines.Items[1].SubItems[0].Text });
+                    machines.SelectedItems.Add(machines.Items[0]);
+                    FormsDriver.Answer(() => Field<InvButton>(page, "removeMachineButton").PerformClick(), DialogResult.Yes);
+                    browser.Close();
+
+                    Field<ToolStripMenuItem>(form, "menuSave").PerformClick();
+                    IJob saved = Assert.Single(Server.GetJobs());
+                    JobRecurrenceSettings settings = saved.Schedule.ReccurrenceSettings;
+                    Assert.Equal(JobRecurrenceType.EveryWeek, settings.RecurrenceType);
+                    Assert.Equal(2, settings.WeekNumber);
+                    Assert.Equal((int)(JobWeekDaysPattern.Monday | JobWeekDaysPattern.Wednesday), settings.WeekDaysPattern);
+                    Assert.True(new VirtualMachineId(project.ID, second.ID).EqualTo(Assert.Single(saved.Machines)));
+                    Assert.Equal(monday.AddDays(2), saved.Schedule.NearestRunDateTime(monday.AddHours(1)));
+                });
+            }
+            finally
+            {
+                InvApplication.UserSettings.ShowTips = showTips;
+            }
         }
     }
 }
