@@ -73,7 +73,11 @@ namespace Dravelin.Tests.Client
             IVirtualMachine first = Server.CreateMachine(project.ID, "first", MakeVmx("first", 1));
             IVirtualMachine second = Server.CreateMachine(project.ID, "second", MakeVmx("second", 1));
             DateTime monday = DateTime.Today.AddDays(7 + (8 - (int)DateTime.Today.DayOfWeek) % 7).AddHours(9.5);
-            Server.CreateJob("Weekly", monday);
+            IJob job = Server.CreateJob("Weekly", monday);
+            JobRecurrenceSettings ending = job.Schedule.ReccurrenceSettings;
+            ending.EndDate = monday.AddDays(60);
+            job.Schedule.ReccurrenceSettings = ending;
+            Server.UpdateJob(job);
             bool showTips = InvApplication.UserSettings.ShowTips;
             InvApplication.UserSettings.ShowTips = false;
             try
@@ -93,6 +97,7 @@ namespace Dravelin.Tests.Client
                     Assert.Equal(Translator.GetString(typeof(JobControl), "IncorrectSchedule"), refusal);
                     Field<InvCheckBox>(editor, "weeklyMondayCheckBox").Checked = true;
                     Field<InvCheckBox>(editor, "weeklyWednesdayCheckBox").Checked = true;
+                    Field<InvCheckBox>(editor, "endCheckBox").Checked = false;
 
                     Field<InvButton>(page, "addMachineButton").PerformClick();
                     VirtualMachineBrowserForm browser = Field<VirtualMachineBrowserForm>(page, "machineBrowser");
@@ -112,6 +117,7 @@ namespace Dravelin.Tests.Client
                     JobRecurrenceSettings settings = saved.Schedule.ReccurrenceSettings;
                     Assert.Equal(JobRecurrenceType.EveryWeek, settings.RecurrenceType);
                     Assert.Equal(2, settings.WeekNumber);
+                    Assert.Equal(0, settings.EndDate.Ticks);
                     Assert.Equal((int)(JobWeekDaysPattern.Monday | JobWeekDaysPattern.Wednesday), settings.WeekDaysPattern);
                     Assert.True(new VirtualMachineId(project.ID, second.ID).EqualTo(Assert.Single(saved.Machines)));
                     Assert.Equal(monday.AddDays(2), saved.Schedule.NearestRunDateTime(monday.AddHours(1)));

@@ -883,6 +883,8 @@ namespace Dravelin.Galactica.Client.Gui.Components
                 var recurrenceSettings = data.ReccurrenceSettings;
                 if (endCheckBox.Checked)
                     recurrenceSettings.EndDate = endDateBox.DateTime;
+                else
+                    recurrenceSettings.EndDate = new DateTime();
 
                 // The run radio values 0 to 4 are cast straight to JobRecurrenceType. The same
                 // values select the tabs Once, Day, Week, Month and Year by index.
