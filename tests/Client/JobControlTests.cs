@@ -29,9 +29,11 @@ namespace Dravelin.Tests.Client
         /// <summary>
         /// The main window on this test's server, showing the page of the given type.
         /// </summary>
-        internal T ShowPage<T>(out MainForm form) where T : MainTabPage
+        internal static T ShowPage<T>(out MainForm form) where T : MainTabPage
         {
-            form = ShowMainForm();
+            form = MainForm.Instance();
+            if (!form.Visible)
+                form.Show();
             T page = FormsDriver.Find<T>(form);
             FormsDriver.Find<TabControl>(form).SelectedTab = (TabPage)page.Parent;
             Application.DoEvents();

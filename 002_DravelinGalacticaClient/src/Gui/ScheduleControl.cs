@@ -81,6 +81,7 @@ namespace Dravelin.Galactica.Client.Gui {
 	    scheduleDayView.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnScheduleDayViewMouseDown);
       currentJobsListView.ItemActivated += new ItemActivatedEventHandler(this.OnCurrentJobsListViewItemActivated);
 		  currentJobsListView.JobCompleted += new Dravelin.Galactica.Client.Gui.Components.JobListView.JobItemCompletedEventHandler(this.OnJobCompleted);
+		  currentJobsListView.JobStarted += delegate { UpdateControls(); };
       // context menu
 		  jobRunMenuItem.Click += new System.EventHandler(this.OnRunJob);
 		  jobStopMenuItem.Click += new System.EventHandler(this.OnStopJob);
