@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Dravelin.Shared;
@@ -6,9 +8,13 @@ using Dravelin.Shared.Forms;
 using Dravelin.Shared.Utils;
 using Dravelin.Galactica.Client.Gui;
 using Dravelin.Galactica.Client.Gui.Components;
-using Dravelin.Galactica.Client.Objects.TaskManagement;
+using SystemType = Dravelin.Galactica.Client.Objects.TaskManagement.SystemType;
 using Dravelin.Galactica.Server;
 using Dravelin.Galactica.Server.Common;
+using Dravelin.Galactica.Server.Events;
+using Dravelin.Galactica.Server.Projects;
+using Dravelin.Galactica.Server.Reports;
+using Dravelin.Galactica.Server.Tools;
 using Dravelin.Galactica.Server.Jobs;
 using Dravelin.Tests.Shared;
 using Xunit;
@@ -129,6 +135,89 @@ namespace Dravelin.Tests.Client
             {
                 InvApplication.UserSettings.ShowTips = showTips;
             }
+        }
+            [Fact]
+        public void RunningAJobNowIsStoppedByTheLicenceRefusal()
+        {
+            IProject project = Server.CreateProject("Lab");
+            VirtualMachineId id = new VirtualMachineId(project.ID, Server.CreateMachine(project.ID, "one", MakeVmx("one", 1)).ID);
+            IJob job = Server.CreateJob("Now", DateTime.Now.AddDays(1));
+            job.AddMachine(id);
+            Server.UpdateJob(job);
+
+            FormsDriver.Run(() =>
+            {
+                MainForm form;
+                ShowPage<JobControl>(out form);
+
+                string message = FormsDriver.Answer(() => Field<ToolStripMenuItem>(form, "menuRun").PerformClick(), DialogResult.OK);
+
+                Assert.Equal(Translator.GetString(typeof(MainForm).Assembly, "ActivationErrorCode_LicenseIsNotAvailable"), message);
+                Assert.Empty(Server.GetOptimizationHistory(id));
+            });
+        }
+
+        /// <summary>
+        /// Behind the licence check: the server's events of a run drive the progress window, whose
+        /// end opens the job's report; Stop asks and stops the job on the server.
+        /// </summary>
+        [Fact]
+        public void TheProgressOfARunEndsInTheJobsReport()
+        {
+            IProject project = Server.CreateProject("Lab");
+            VirtualMachineId done = new VirtualMachineId(project.ID, Server.CreateMachine(project.ID, "done", MakeVmx("done", 1)).ID);
+            VirtualMachineId stopped = new VirtualMachineId(project.ID, Server.CreateMachine(project.ID, "stopped", MakeVmx("stopped", 1)).ID);
+            IJob job = Server.CreateJob("Run", DateTime.Now.AddDays(1));
+            job.AddMachine(done);
+            job.AddMachine(stopped);
+            Server.UpdateJob(job);
+
+            FormsDriver.Run(() =>
+            {
+                JobProgressForm progress = new JobProgressForm(job);
+                progress.Initialize();
+                InvListView machines = Field<InvListView>(progress, "machineListView");
+                List<string> shown = new List<string>();
+                int step = 0;
+                System.Windows.Forms.Timer server = new System.Windows.Forms.Timer();
+                server.Interval = 100;
+                server.Tick += delegate
+                {
+                    shown.Add(machines.Items[0].SubItems[0].Text);
+                    if (step == 0)
+                        GalacticaServer.Instance().RaiseProgress(this, new ProgressEventArgs(new OptimizationProgress(3, 0, 0, "Defragmenting"), done));
+                    else if (step == 2)
+                    {
+                        ((VirtualMachine)((Project)Server.GetProject(done.ProjectId)).GetMachine(done)).LastSessionId = "done--serial";
+                        DeploymentManager.GenerateFakeResult(done, "done--serial", (int)CompletedProgressStatus.Success);
+                        ((Project)Server.GetProject(done.ProjectId)).UpdateOptimizationStatisticsHistory(done);
+                        GalacticaServer.Instance().RaiseCompletedProgress(this, new CompletedProgressEventArgs(CompletedProgressStatus.Success, null, done));
+                    }
+                    else if (step == 4)
+                        GalacticaServer.Instance().RaiseJobCompleted(job, false);
+                    step++;
+                };
+                server.Start();
+                Assert.Equal(DialogResult.OK, progress.ShowDialog());
+                server.Dispose();
+                Assert.Equal(new[] { "0%", "50%", "100%" }, shown.Distinct());
+
+                GroupOptimizationReportForm report = new GroupOptimizationReportForm();
+                report.Initialize();
+                Assert.True(report.LoadFrom(job));
+                Assert.Equal(2, report.MachineCount);
+                Assert.Equal(CompletedProgressStatus.Success, ((IOptimizationStatistics)Field<InvListView>(report, "machineListView").Items[0].Tag).OptimizationResult);
+                Assert.Null(Field<InvListView>(report, "machineListView").Items[1].Tag);
+                report.Dispose();
+
+                JobProgressForm stopping = new JobProgressForm(job);
+                stopping.Initialize();
+                stopping.Shown += delegate
+                {
+                    FormsDriver.Answer(() => Field<InvButton>(stopping, "cancelButton").PerformClick(), DialogResult.Yes);
+                };
+                Assert.Equal(DialogResult.Cancel, stopping.ShowDialog());
+            });
         }
     }
 }
