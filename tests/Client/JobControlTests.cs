@@ -33,28 +33,54 @@ namespace Dravelin.Tests.Client
         }
 
         /// <summary>
-        /// The main window on this test's server, showing the page of the given type.
+        /// Runs the test on the main window, on this test's server and showing the page of the
+        /// given type; then closes the window (leaving edits unsaved) so that the next test makes
+        /// its own on its own server.
         /// </summary>
-        internal static T ShowPage<T>(out MainForm form) where T : MainTabPage
+        internal static void OnPage<T>(Action<MainForm, T> test) where T : MainTabPage
         {
-            form = MainForm.Instance();
-            if (!form.Visible)
-                form.Show();
-            T page = FormsDriver.Find<T>(form);
-            FormsDriver.Find<TabControl>(form).SelectedTab = (TabPage)page.Parent;
-            Application.DoEvents();
-            form.UpdateJobs();
-            Application.DoEvents();
-            return page;
+            FormsDriver.Run(() =>
+            {
+                MainForm form = MainForm.Instance();
+                if (!form.Visible)
+                    form.Show();
+                T page = FormsDriver.Find<T>(form);
+                FormsDriver.Find<TabControl>(form).SelectedTab = (TabPage)page.Parent;
+                Application.DoEvents();
+                form.UpdateJobs();
+                Application.DoEvents();
+                try
+                {
+                    test(form, page);
+                }
+                finally
+                {
+                    System.Windows.Forms.Timer discard = new System.Windows.Forms.Timer();
+                    discard.Interval = 50;
+                    discard.Tick += delegate
+                    {
+                        foreach (Form box in Application.OpenForms)
+                        {
+                            if (box is InvMessageBoxForm && box.Visible)
+                            {
+                                ((Button)box.Controls.Find("buttonNo", true)[0]).PerformClick();
+                                break;
+                            }
+                        }
+                    };
+                    discard.Start();
+                    form.Close();
+                    discard.Dispose();
+                    typeof(MainForm).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+                }
+            });
         }
 
         [Fact]
         public void AJobIsCreatedRenamedAndRemovedOnTheJobsPage()
         {
-            FormsDriver.Run(() =>
+            OnPage<JobControl>((form, page) =>
             {
-                MainForm form;
-                JobControl page = ShowPage<JobControl>(out form);
                 JobListView list = Field<JobListView>(page, "jobListView");
 
                 Field<InvButton>(page, "addJobButton").PerformClick();
@@ -90,10 +116,8 @@ namespace Dravelin.Tests.Client
             InvApplication.UserSettings.ShowTips = false;
             try
             {
-                FormsDriver.Run(() =>
+                OnPage<JobControl>((form, page) =>
                 {
-                    MainForm form;
-                    JobControl page = ShowPage<JobControl>(out form);
                     RecurrentSettingsEditor editor = Field<RecurrentSettingsEditor>(page, "jobRecurrenceEditor");
                     JobMachinesView machines = Field<JobMachinesView>(page, "machineListView");
 
@@ -145,10 +169,8 @@ namespace Dravelin.Tests.Client
             job.AddMachine(id);
             Server.UpdateJob(job);
 
-            FormsDriver.Run(() =>
+            OnPage<JobControl>((form, page) =>
             {
-                MainForm form;
-                ShowPage<JobControl>(out form);
 
                 string message = FormsDriver.Answer(() => Field<ToolStripMenuItem>(form, "menuRun").PerformClick(), DialogResult.OK);
 

@@ -47,10 +47,8 @@ namespace Dravelin.Tests.Client
             CreateJob("Monthly", first.AddHours(10), firstMonday);
             DateTime monday = first.AddDays((8 - (int)first.DayOfWeek) % 7);
 
-            FormsDriver.Run(() =>
+            JobControlTests.OnPage<ScheduleControl>((form, page) =>
             {
-                MainForm form;
-                ScheduleControl page = JobControlTests.ShowPage<ScheduleControl>(out form);
                 JobListView list = JobControlTests.Field<JobListView>(page, "currentJobsListView");
 
                 Assert.Equal(new[] { "08:00 Daily" }, ChooseDay(page, first.AddDays(2)));
