@@ -46,11 +46,13 @@ namespace Dravelin.Tests.Client
             JobRecurrenceSettings firstMonday = new JobRecurrenceSettings { RecurrenceType = JobRecurrenceType.EveryMonth, DayNumber = -1, DayOccurence = JobDayOccurence.First, DayType = JobDayType.Monday, MonthNumber = 1 };
             CreateJob("Monthly", first.AddHours(10), firstMonday);
             DateTime monday = first.AddDays((8 - (int)first.DayOfWeek) % 7);
+            Server.CreateJob("Once", first.AddHours(12));
 
             JobControlTests.OnPage<ScheduleControl>((form, page) =>
             {
                 JobListView list = JobControlTests.Field<JobListView>(page, "currentJobsListView");
 
+                Assert.Contains("12:00 Once", ChooseDay(page, first));
                 Assert.Equal(new[] { "08:00 Daily" }, ChooseDay(page, first.AddDays(2)));
                 Assert.Empty(ChooseDay(page, first.AddDays(3)));
                 Assert.Contains("10:00 Monthly", ChooseDay(page, monday));
@@ -75,7 +77,7 @@ namespace Dravelin.Tests.Client
                 day.SelectedTimeSlotRange.SetRange(first.AddDays(3).AddHours(14), first.AddDays(3).AddHours(14.5));
                 JobControlTests.Field<ToolStripMenuItem>(page, "scheduleAddJobMenuItem").PerformClick();
                 Assert.True(jobs.Visible);
-                Assert.Equal(first.AddDays(3).AddHours(14), Server.GetJobs()[2].Schedule.StartDateTime);
+                Assert.Equal(first.AddDays(3).AddHours(14), Server.GetJobs()[3].Schedule.StartDateTime);
             });
         }
     }

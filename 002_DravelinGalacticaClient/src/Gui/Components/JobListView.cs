@@ -97,7 +97,16 @@ namespace Dravelin.Galactica.Client.Gui.Components
 				DateTime nrdt;
 				foreach( IJob job in serverJobs )
 				{
-					nrdt = job.Schedule.NearestRunDateTime( from );
+					// A schedule with no run at or after 'from' (a past single run, an ended one) has
+					// none on the day.
+					try
+					{
+						nrdt = job.Schedule.NearestRunDateTime( from );
+					}
+					catch( InvalidOperationException )
+					{
+						continue;
+					}
 					if( nrdt >= from && nrdt <= to )
 					{
 						// Configure each item
