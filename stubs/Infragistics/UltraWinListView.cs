@@ -635,6 +635,12 @@ namespace Infragistics.Win.UltraWinListView
                 bool changed = !object.Equals(this.value, value);
                 this.value = value;
                 base.Text = text;
+                // The list view measures its items again only when an update ends.
+                if (changed && this.ListView != null)
+                {
+                    this.ListView.BeginUpdate();
+                    this.ListView.EndUpdate();
+                }
                 SubObjectPropChangeEventHandler handler = this.SubObjectPropChanged;
                 if (changed && handler != null)
                     handler(new PropChangeInfo(this));
