@@ -3,12 +3,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using Infragistics.Win.UltraWinListView;
 using Infragistics.Win.UltraWinTree;
 using Dravelin.Shared.Forms;
 using Dravelin.Galactica.Client.Gui;
 using Dravelin.Galactica.Client.Gui.Components;
+using Dravelin.Galactica.Client.Gui.Dialogs;
 using Dravelin.Galactica.Server;
 using Dravelin.Galactica.Server.Common;
+using Dravelin.Galactica.Server.Projects;
 using Dravelin.Tests.Shared;
 using Xunit;
 
@@ -39,6 +42,82 @@ namespace Dravelin.Tests.Client
         private T Field<T>(string name)
         {
             return (T)typeof(ProjectControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        /// <summary>
+        /// Does the action and hands each window it opens (a dialog or message box, the newest
+        /// first), in turn, to the next step; a step may open further windows for the steps after
+        /// it.
+        /// </summary>
+        private static void Drive(Action action, params Action<Form>[] steps)
+        {
+            List<Form> handled = new List<Form>();
+            Exception failure = null;
+            DateTime end = DateTime.Now.AddSeconds(20);
+            Timer timer = new Timer();
+            timer.Interval = 50;
+            timer.Tick += delegate
+            {
+                Form newest = null;
+                foreach (Form form in Application.OpenForms)
+                {
+                    if (form.Visible && form.Modal && (!handled.Contains(form) || failure != null || DateTime.Now > end))
+                        newest = form;
+                }
+                if (newest == null)
+                    return;
+                if (failure != null || DateTime.Now > end || handled.Count == steps.Length)
+                {
+                    // A window no step expected, or a failed step: closed so that the test ends.
+                    newest.Close();
+                    return;
+                }
+                handled.Add(newest);
+                Action<Form> step = steps[handled.Count - 1];
+                Form window = newest;
+                // Run from the window's queue, not in the tick, so that windows the step opens
+                // are met by later ticks.
+                window.BeginInvoke((MethodInvoker)delegate
+                {
+                    try
+                    {
+                        step(window);
+                    }
+                    catch (Exception e)
+                    {
+                        failure = new Exception(window.GetType().Name, e);
+                    }
+                });
+            };
+            timer.Start();
+            try
+            {
+                action();
+                FormsDriver.PumpUntil(() => handled.Count == steps.Length || failure != null);
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+            if (failure != null)
+                throw new Exception("A step failed", failure);
+        }
+
+        /// <summary>
+        /// A step that answers a message box with the button and keeps its message.
+        /// </summary>
+        private static Action<Form> Box(DialogResult answer, List<string> messages)
+        {
+            return form =>
+            {
+                messages.Add(form.Controls.Find("labelMessage", true)[0].Text);
+                ((Button)form.Controls.Find("button" + answer, true)[0]).PerformClick();
+            };
         }
 
         private void Click(string button)
@@ -156,6 +235,80 @@ namespace Dravelin.Tests.Client
                 Assert.StartsWith("Machines or repositories of this project are used by jobs.", messages[1]);
                 Assert.Single(Server.GetProjects());
                 Assert.Single(tree.Nodes);
+            });
+        }
+
+        [Fact]
+        public void OptimizationSettingsAreEditedSavedAndAskedForBeforeLeaving()
+        {
+            int maskCount = Server.CreateProject("Tuned").Settings.JunkFileMasks.Count;
+            Server.CreateProject("Other");
+
+            FormsDriver.Run(() =>
+            {
+                ShowPage();
+                tree.ActiveNode = Node("Tuned");
+                ListViewProperties list = Field<ListViewProperties>("listViewProfileSettings");
+                Assert.True(list.Visible);
+                list.Items[0].CheckState = list.Items[0].CheckState == CheckState.Checked ? CheckState.Unchecked : CheckState.Checked;
+                bool first = list.Items[0].CheckState == CheckState.Checked;
+                MethodInfo keyDown = typeof(ListViewProperties).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic);
+
+                list.ActiveItem = list.Items[OptimizationSettings.PagefileSettingsIndex];
+                Drive(() => keyDown.Invoke(list, new object[] { new KeyEventArgs(Keys.Return) }), dialog =>
+                {
+                    Assert.IsType<PagefileDialog>(dialog);
+                    Field<CheckBox>(dialog, "enableCheckBox").Checked = true;
+                    Field<NumericUpDown>(dialog, "minimumUpDown").Value = 300;
+                    Field<Button>(dialog, "okButton").PerformClick();
+                });
+
+                List<string> messages = new List<string>();
+                list.ActiveItem = list.Items[OptimizationSettings.JunkFilesSettingsIndex];
+                Drive(() => keyDown.Invoke(list, new object[] { new KeyEventArgs(Keys.Return) }), dialog =>
+                {
+                    UltraListView masks = Field<UltraListView>(dialog, "junkFileView");
+                    Field<Button>(dialog, "addJunkMaskButton").PerformClick();
+                    masks.ActiveItem = masks.Items[0];
+                    masks.Items[0].Selected = true;
+                    Application.DoEvents();
+                    Field<Button>(dialog, "editJunkMaskButton").PerformClick();
+                    for (int i = 0; i < masks.Items.Count; i++)
+                        masks.Items[i].Selected = i == masks.Items.Count - 1;
+                    Application.DoEvents();
+                    Field<Button>(dialog, "removeJunkMaskButton").PerformClick();
+                    Field<Button>(dialog, "okButton").PerformClick();
+                }, mask =>
+                {
+                    Field<TextBox>(mask, "maskTextBox").Text = "*.aaa";
+                    Field<Button>(mask, "okButton").PerformClick();
+                }, mask =>
+                {
+                    Field<TextBox>(mask, "maskTextBox").Text = "*.bbb";
+                    Field<Button>(mask, "okButton").PerformClick();
+                }, Box(DialogResult.Yes, messages));
+
+                Field<ToolStripMenuItem>(MainForm.Instance(), "menuSave").PerformClick();
+                IOptimizationSettings saved = Server.GetProjects().Find(p => p.Name == "Tuned").Settings;
+                Assert.Equal(first, saved.OperationEnabled(0, 0));
+                Assert.True(saved.Pagefile.Enabled);
+                Assert.Equal(300, saved.Pagefile.MinimumSize);
+                Assert.Contains("*.aaa", saved.JunkFileMasks.ToArray());
+                Assert.Contains("*.bbb", saved.JunkFileMasks.ToArray());
+                Assert.Equal(maskCount, saved.JunkFileMasks.Count);
+
+                // The server reads its projects again, so the list no longer shares the stored
+                // settings object as it does in this process (a remote client has a copy).
+                Restart();
+                saved = Server.GetProjects().Find(p => p.Name == "Tuned").Settings;
+                Assert.Equal(300, saved.Pagefile.MinimumSize);
+                list.Items[1].CheckState = list.Items[1].CheckState == CheckState.Checked ? CheckState.Unchecked : CheckState.Checked;
+                Drive(() => tree.ActiveNode = Node("Other"), Box(DialogResult.Cancel, messages));
+                Assert.Contains("Tuned", messages[1]);
+                Assert.Same(Node("Tuned"), tree.ActiveNode);
+                Drive(() => tree.ActiveNode = Node("Other"), Box(DialogResult.No, messages));
+                Assert.Same(Node("Other"), tree.ActiveNode);
+                Assert.Equal(saved.OperationEnabled(0, 1), Server.GetProjects().Find(p => p.Name == "Tuned").Settings.OperationEnabled(0, 1));
             });
         }
     }
