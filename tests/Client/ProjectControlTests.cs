@@ -12,7 +12,16 @@ using Dravelin.Galactica.Client.Gui.Dialogs;
 using Dravelin.Galactica.Server;
 using Dravelin.Galactica.Server.Common;
 using Dravelin.Galactica.Server.Projects;
+using Dravelin.Shared.Utils;
+using Dravelin.Galactica.Server.Common.Net;
+using Dravelin.Galactica.Server.Events;
+using Dravelin.Galactica.Server.Helpers;
+using Dravelin.Galactica.Server.Reports;
+using Dravelin.Galactica.Server.Tools;
+using Dravelin.Galactica.Server.Tools.Commands;
 using Dravelin.Tests.Shared;
+using ServerProject = Dravelin.Galactica.Server.Projects.Project;
+using ServerMachine = Dravelin.Galactica.Server.Projects.VirtualMachine;
 using Xunit;
 
 namespace Dravelin.Tests.Client
@@ -118,6 +127,27 @@ namespace Dravelin.Tests.Client
                 messages.Add(form.Controls.Find("labelMessage", true)[0].Text);
                 ((Button)form.Controls.Find("button" + answer, true)[0]).PerformClick();
             };
+        }
+
+        /// <summary>
+        /// A run of the optimizing tool on the machine behind the licence check, collected as the
+        /// server collects it (see OptimizationRunTests).
+        /// </summary>
+        private void RunBehindTheCheck(VirtualMachineId id, string session)
+        {
+            ServerProject project = (ServerProject)Server.GetProject(id.ProjectId);
+            OptimizeParams args = new OptimizeParams();
+            CommandLineBuilder builder = new CommandLineBuilder();
+            builder.AppendParam("vm", project.GetMachine(id).ConfigFilePath);
+            builder.AppendParam("opt", project.OptimizationSettingsFilePath);
+            args.AddCommandParam(builder.ToString());
+            OptimizeToolEnvironment environment = new OptimizeToolEnvironment();
+            environment.SourceServer = new Computer(Environment.MachineName);
+            int exitCode = new OptimizeTool(session, environment).RunOptimizing(args);
+            ((ServerMachine)project.GetMachine(id)).LastSessionId = session;
+            if (!DeploymentManager.GetOptimizationResult(null, id, session))
+                DeploymentManager.GenerateFakeResult(id, session, exitCode);
+            project.UpdateOptimizationStatisticsHistory(id);
         }
 
         private void Click(string button)
@@ -309,6 +339,109 @@ namespace Dravelin.Tests.Client
                 Drive(() => tree.ActiveNode = Node("Other"), Box(DialogResult.No, messages));
                 Assert.Same(Node("Other"), tree.ActiveNode);
                 Assert.Equal(saved.OperationEnabled(0, 1), Server.GetProjects().Find(p => p.Name == "Tuned").Settings.OperationEnabled(0, 1));
+            });
+        }
+
+        [Fact]
+        public void AMachineShowsItsPropertiesAndHistoryWhoseRowOpensItsReport()
+        {
+            IProject project = Server.CreateProject("Runs");
+            VirtualMachineId id = new VirtualMachineId(project.ID, Server.CreateMachine(project.ID, "two", MakeVmx("two", 2)).ID);
+            RunBehindTheCheck(id, "props--serial");
+
+            FormsDriver.Run(() =>
+            {
+                ShowPage();
+                tree.Nodes[0].Expanded = true;
+                tree.ActiveNode = tree.Nodes[0].Nodes[0];
+                UltraListView properties = Field<UltraListView>("listViewVMProperties");
+                UltraListView history = Field<UltraListView>("optimizationStatisticsListView");
+                Assert.True(properties.Visible);
+                List<string> texts = new List<string>();
+                for (int i = 0; i < properties.Items.Count; i++)
+                    texts.Add(properties.Items[i].Text + " " + properties.Items[i].SubItems[0].Value);
+                Assert.True(texts.Exists(text => text.StartsWith("two-1.vmdk")), string.Join(" | ", texts.ToArray()));
+                Assert.Contains(texts, text => text.Contains("two.vmx"));
+
+                Assert.IsType<DateTime>(history.Items[0].Value);
+                history.ActiveItem = history.Items[0];
+                string title = null;
+                int disks = 0;
+                Drive(() => typeof(StatisticsListView).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(history, new object[] { new KeyEventArgs(Keys.Return) }), report =>
+                {
+                    title = report.Text;
+                    disks = Field<UltraListView>(report, "listViewReport").Items.Count;
+                    report.Close();
+                });
+                Assert.Contains(Server.GetOptimizationHistory(id)[0].Date.ToString(), title);
+                Assert.Equal(2, disks);
+            });
+        }
+
+        [Fact]
+        public void RunNowIsStoppedByTheLicenceRefusal()
+        {
+            IProject project = Server.CreateProject("Refused");
+            VirtualMachineId id = new VirtualMachineId(project.ID, Server.CreateMachine(project.ID, "one", MakeVmx("one", 1)).ID);
+
+            FormsDriver.Run(() =>
+            {
+                ShowPage();
+                tree.Nodes[0].Expanded = true;
+                tree.ActiveNode = tree.Nodes[0].Nodes[0];
+                List<string> messages = new List<string>();
+                Drive(() => Field<ToolStripMenuItem>("projectRunOptimizationMenuItem").PerformClick(), Box(DialogResult.OK, messages));
+
+                Assert.Equal("The licence service has no free licence.", messages[0]);
+                Assert.Empty(Server.GetOptimizationHistory(id));
+            });
+        }
+
+        [Fact]
+        public void TheProgressOfARunDrivesTheProgressWindowAndItsEndOpensTheReport()
+        {
+            IProject project = Server.CreateProject("Progress");
+            VirtualMachineId id = new VirtualMachineId(project.ID, Server.CreateMachine(project.ID, "two", MakeVmx("two", 2)).ID);
+            IJob job = Server.CreateJob("Job1", DateTime.Now.AddDays(1));
+            job.AddMachine(id);
+            Server.UpdateJob(job);
+
+            FormsDriver.Run(() =>
+            {
+                ShowMainForm();
+                ProgressForm progress = new ProgressForm(job, 1);
+                progress.Initialize();
+                int bar = -1;
+                string stage = null;
+                Drive(() => progress.ShowDialog(), form =>
+                {
+                    GalacticaServer.Instance().RaiseProgress(this, new ProgressEventArgs(new OptimizationProgress(3, 100, 40, "two-0.vmdk"), id));
+                    // The server hands its events to the client asynchronously.
+                    FormsDriver.PumpUntil(() => Field<ProgressBar>(form, "mainProgressBar").Value > 0);
+                    bar = Field<ProgressBar>(form, "mainProgressBar").Value;
+                    stage = Field<Label>(form, "auxLabel").Text;
+                    RunBehindTheCheck(id, "progress--serial");
+                    GalacticaServer.Instance().RaiseCompletedProgress(this, new CompletedProgressEventArgs(CompletedProgressStatus.Success, null, id));
+                    FormsDriver.PumpUntil(() => Field<int>(progress, "iteration") == 1);
+                    GalacticaServer.Instance().RaiseJobCompleted(job, false);
+                });
+                Assert.Equal(2, bar);
+                Assert.EndsWith("two-0.vmdk", stage);
+                Assert.Equal(CompletedProgressStatus.Success, progress.ResultStatus);
+
+                // As the page goes on after the window: the run's report.
+                IOptimizationStatistics statistics = Server.GetLastSessionOptimizationStatistics(id);
+                DoneReportForm report = new DoneReportForm();
+                report.Initialize();
+                report.SetReport(id, statistics);
+                int disks = 0;
+                Drive(() => report.ShowDialog(), form =>
+                {
+                    disks = Field<UltraListView>(form, "listViewReport").Items.Count;
+                    form.Close();
+                });
+                Assert.Equal(2, disks);
             });
         }
     }
