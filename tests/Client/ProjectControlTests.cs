@@ -444,5 +444,62 @@ namespace Dravelin.Tests.Client
                 Assert.Equal(2, disks);
             });
         }
+
+        [Fact]
+        public void ARepositoryFolderIsAddedWithItsMachinesAndAnEmptyOneIsWarnedOf()
+        {
+            Server.CreateProject("Folders");
+            string folder = Path.GetDirectoryName(MakeVmx("kept", 1));
+            string empty = Path.Combine(Folder, "empty");
+            Directory.CreateDirectory(empty);
+
+            FormsDriver.Run(() =>
+            {
+                ShowPage();
+                tree.ActiveNode = tree.Nodes[0];
+                MethodInfo added = typeof(ProjectControl).GetMethod("OnMachineAdded", BindingFlags.Instance | BindingFlags.NonPublic);
+                added.Invoke(page, new object[] { null, folder });
+                UltraTreeNode repository = Node(folder);
+                repository.Expanded = true;
+                Assert.EndsWith("kept.vmx", ((UltraTreeNode)Assert.Single(repository.Nodes)).Text);
+
+                List<string> messages = new List<string>();
+                Drive(() => added.Invoke(page, new object[] { null, empty }), Box(DialogResult.OK, messages));
+                Assert.StartsWith("The repository was added, but it has no", messages[0]);
+                Assert.Equal(2, Server.GetProjects()[0].Repositories.Count);
+            });
+        }
+
+        [Fact]
+        public void AHostsCredentialsAreChangedAndAMachineIsRefreshed()
+        {
+            IProject project = Server.CreateProject("Hosts");
+            string remote = @"\\" + Environment.MachineName + @"\share\remote.vmx";
+            Server.CreateMachine(project.ID, "remote", remote);
+            string vmx = MakeVmx("grown", 1);
+            Server.CreateMachine(project.ID, "grown", vmx);
+
+            FormsDriver.Run(() =>
+            {
+                ShowPage();
+                tree.Nodes[0].Expanded = true;
+                tree.ActiveNode = Node(remote);
+                Drive(() => Field<ToolStripMenuItem>("projectChangeCredentialsMenuItem").PerformClick(), dialog =>
+                {
+                    Field<TextBox>(dialog, "userNameTextBox").Text = "admin";
+                    Field<TextBox>(dialog, "passwordTextBox").Text = "secret";
+                    Field<Button>(dialog, "okButton").PerformClick();
+                });
+                Assert.True(Server.HasComputerCredentials(Environment.MachineName));
+
+                tree.ActiveNode = Node(vmx);
+                UltraListView properties = Field<UltraListView>("listViewVMProperties");
+                int items = properties.Items.Count;
+                File.AppendAllText(vmx, "scsi0:1.present = \"TRUE\"\nscsi0:1.fileName = \"grown-1.vmdk\"\n");
+                File.Copy(Path.Combine(Path.GetDirectoryName(vmx), "grown-0.vmdk"), Path.Combine(Path.GetDirectoryName(vmx), "grown-1.vmdk"));
+                Click("buttonRefresh");
+                Assert.Equal(items + 1, properties.Items.Count);
+            });
+        }
     }
 }
