@@ -501,5 +501,26 @@ namespace Dravelin.Tests.Client
                 Assert.Equal(items + 1, properties.Items.Count);
             });
         }
+
+        [Fact]
+        public void AMachineIsAddedByDroppingItsConfigOnAProject()
+        {
+            Server.CreateProject("Dropped");
+            string vmx = MakeVmx("dropped", 1);
+
+            FormsDriver.Run(() =>
+            {
+                ShowPage();
+                UltraTreeNode project = tree.Nodes[0];
+                System.Drawing.Point point = tree.PointToScreen(new System.Drawing.Point(project.Bounds.X + 4, project.Bounds.Y + 4));
+                DataObject data = new DataObject();
+                data.SetFileDropList(new System.Collections.Specialized.StringCollection { vmx });
+                typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(tree, new object[] { new DragEventArgs(data, 0, point.X, point.Y, DragDropEffects.Copy, DragDropEffects.Copy) });
+
+                Assert.Equal(vmx, ((UltraTreeNode)Assert.Single(project.Nodes)).Text);
+                Assert.Equal(vmx, Assert.Single(Server.GetProjects()[0].Machines).ConfigFilePath);
+            });
+        }
     }
 }
