@@ -208,14 +208,14 @@ namespace Dravelin.Tests.Client
                     shown.Add(machines.Items[0].SubItems[0].Text);
                     if (step == 0)
                         GalacticaServer.Instance().RaiseProgress(this, new ProgressEventArgs(new OptimizationProgress(3, 0, 0, "Defragmenting"), done));
-                    else if (step == 2)
+                    else if (step == 4)
                     {
                         ((VirtualMachine)((Project)Server.GetProject(done.ProjectId)).GetMachine(done)).LastSessionId = "done--serial";
                         DeploymentManager.GenerateFakeResult(done, "done--serial", (int)CompletedProgressStatus.Success);
                         ((Project)Server.GetProject(done.ProjectId)).UpdateOptimizationStatisticsHistory(done);
                         GalacticaServer.Instance().RaiseCompletedProgress(this, new CompletedProgressEventArgs(CompletedProgressStatus.Success, null, done));
                     }
-                    else if (step == 4)
+                    else if (step == 8)
                         GalacticaServer.Instance().RaiseJobCompleted(job, false);
                     step++;
                 };
