@@ -209,9 +209,15 @@ namespace Dravelin.Galactica.Client.Gui
 
 			if (checkBoxShowAfterGenerating.Checked)
 			{
-				// The quotes keep paths that contain spaces as a single argument.
-				ProcessStartInfo browse = new ProcessStartInfo("iexplore", "\"" + fileStatisticsOpen + "\"");
-				System.Diagnostics.Process.Start(browse);
+				// The file opens in this machine's viewer for its type; a missing viewer is logged.
+				try
+				{
+					System.Diagnostics.Process.Start(fileStatisticsOpen);
+				}
+				catch (Win32Exception exception)
+				{
+					Log.Error(exception);
+				}
 			}
 		}
 		#endregion
@@ -488,7 +494,7 @@ namespace Dravelin.Galactica.Client.Gui
 			// 
 			// jobListView
 			// 
-			this.jobListView.Checkable = false;
+			this.jobListView.Checkable = true;
 			this.jobListView.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.jobListView.Editable = false;
 			this.jobListView.ItemSettings.AllowEdit = Infragistics.Win.DefaultableBoolean.False;
