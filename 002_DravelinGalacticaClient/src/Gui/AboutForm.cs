@@ -176,6 +176,9 @@ namespace Dravelin.Galactica.Client.Gui
             catch (Dravelin.Shared.InvException exc)
             {
                 Dravelin.Shared.Utils.Log.Error(exc);
+                // Without a licence the licence part tells why, in the words of the failed read.
+                Dravelin.Galactica.Server.Licensing.GalacticaActivationException activation = exc as Dravelin.Galactica.Server.Licensing.GalacticaActivationException;
+                labelRegisteredToValue.Text = activation != null ? Dravelin.Shared.Utils.Translator.GetString("ActivationErrorCode_" + activation.ErrorCode) : exc.Message;
             }
         }
 
@@ -309,7 +312,7 @@ namespace Dravelin.Galactica.Client.Gui
             this.labelOptimizationCountValue.Name = "labelOptimizationCountValue";
             this.labelOptimizationCountValue.Size = new System.Drawing.Size(152, 15);
             this.labelOptimizationCountValue.TabIndex = 19;
-            this.labelOptimizationCountValue.Text = "labelCompactsLeft";
+            this.labelOptimizationCountValue.Text = string.Empty;
             // 
             // labelOptimizationCount
             // 
@@ -329,7 +332,7 @@ namespace Dravelin.Galactica.Client.Gui
             this.labelRestrictOptimizationCountInOneRunValue.Name = "labelRestrictOptimizationCountInOneRunValue";
             this.labelRestrictOptimizationCountInOneRunValue.Size = new System.Drawing.Size(152, 15);
             this.labelRestrictOptimizationCountInOneRunValue.TabIndex = 21;
-            this.labelRestrictOptimizationCountInOneRunValue.Text = "labelCompactsLeft";
+            this.labelRestrictOptimizationCountInOneRunValue.Text = string.Empty;
             // 
             // labelRestrictOptimizationCountInOneRun
             // 
@@ -349,7 +352,7 @@ namespace Dravelin.Galactica.Client.Gui
             this.labelRestrictProjectsCountValue.Name = "labelRestictProjectsCountValue";
             this.labelRestrictProjectsCountValue.Size = new System.Drawing.Size(152, 15);
             this.labelRestrictProjectsCountValue.TabIndex = 23;
-            this.labelRestrictProjectsCountValue.Text = "labelCompactsLeft";
+            this.labelRestrictProjectsCountValue.Text = string.Empty;
             // 
             // labelRestrictProjectsCount
             // 
@@ -369,7 +372,7 @@ namespace Dravelin.Galactica.Client.Gui
             this.labelRestrictionRepositoriesCountValue.Name = "labelRestrictionRepositoriesCountValue";
             this.labelRestrictionRepositoriesCountValue.Size = new System.Drawing.Size(152, 15);
             this.labelRestrictionRepositoriesCountValue.TabIndex = 25;
-            this.labelRestrictionRepositoriesCountValue.Text = "labelCompactsLeft";
+            this.labelRestrictionRepositoriesCountValue.Text = string.Empty;
             // 
             // labelRestrictionRepositoriesCount
             // 
@@ -389,7 +392,7 @@ namespace Dravelin.Galactica.Client.Gui
             this.labelRestrictStandartLicenceTypeValue.Name = "labelRestrictStandartLicenceTypeValue";
             this.labelRestrictStandartLicenceTypeValue.Size = new System.Drawing.Size(152, 15);
             this.labelRestrictStandartLicenceTypeValue.TabIndex = 27;
-            this.labelRestrictStandartLicenceTypeValue.Text = "labelCompactsLeft";
+            this.labelRestrictStandartLicenceTypeValue.Text = string.Empty;
             // 
             // labelRestrictStandartLicenceType
             // 
@@ -409,7 +412,7 @@ namespace Dravelin.Galactica.Client.Gui
             this.labelRestrictTimePeriodValue.Name = "labelRestrictTimePeriodValue";
             this.labelRestrictTimePeriodValue.Size = new System.Drawing.Size(210, 15);
             this.labelRestrictTimePeriodValue.TabIndex = 29;
-            this.labelRestrictTimePeriodValue.Text = "labelCompactsLeft";
+            this.labelRestrictTimePeriodValue.Text = string.Empty;
             this.labelRestrictTimePeriodValue.Visible = false;
             // 
             // labelRestrictTimePeriod
@@ -431,7 +434,7 @@ namespace Dravelin.Galactica.Client.Gui
             this.labelRestrictTimeLeftValue.Name = "labelRestrictTimeLeftValue";
             this.labelRestrictTimeLeftValue.Size = new System.Drawing.Size(210, 15);
             this.labelRestrictTimeLeftValue.TabIndex = 31;
-            this.labelRestrictTimeLeftValue.Text = "labelCompactsLeft";
+            this.labelRestrictTimeLeftValue.Text = string.Empty;
             this.labelRestrictTimeLeftValue.Visible = false;
             // 
             // labelRestrictTimeLeft
@@ -453,7 +456,7 @@ namespace Dravelin.Galactica.Client.Gui
             this.labelOptimizationCountLeftValue.Name = "labelOptimizationCountLeftValue";
             this.labelOptimizationCountLeftValue.Size = new System.Drawing.Size(152, 15);
             this.labelOptimizationCountLeftValue.TabIndex = 33;
-            this.labelOptimizationCountLeftValue.Text = "labelCompactsLeft";
+            this.labelOptimizationCountLeftValue.Text = string.Empty;
             // 
             // labelOptimizationCountLeft
             // 
