@@ -207,7 +207,8 @@ namespace Dravelin.Tests.Client
                     FormsDriver.PumpUntil(() => result.Text.Contains(".zip"));
                     string zip = result.Text.Substring(0, result.Text.IndexOf(".zip") + 4);
                     zip = zip.Substring(zip.LastIndexOf(Path.GetTempPath()));
-                    Assert.True(new ICSharpCode.SharpZipLib.Zip.ZipFile(zip).Count > 0);
+                    using (ICSharpCode.SharpZipLib.Zip.ZipFile archive = new ICSharpCode.SharpZipLib.Zip.ZipFile(zip))
+                        Assert.True(archive.Count > 0);
 
                     DateTime sent = DateTime.Now.AddSeconds(-1);
                     FormsDriver.Find<TextBox>(form, "textBoxMessage").Text = "The run hangs";

@@ -359,7 +359,7 @@ namespace Dravelin.Galactica.Client.Gui
                 }
                 else
                 {
-                    linkLabelResult.Value = filePath;
+                    linkLabelResult.Value = Translator.GetString(GetType(), "textResult_Success").Replace("{logszip}", filePath);
                     UpdateUI(true);
                 }
             }

@@ -163,12 +163,11 @@ namespace Dravelin.Galactica.Client.Utils
 
                 }
             }
-            // An empty string means no zip was produced; otherwise the success text with the zip
-            // path put in place of "{logszip}".
+            // An empty string means no zip was produced; otherwise the zip's path.
             string result = string.Empty;
             if (File.Exists(zipPath))
             {
-                result = Translator.GetString("SupportForm_textResult_Success").Replace("{logszip}", zipPath);
+                result = zipPath;
             }
             return result;
         }
