@@ -212,7 +212,7 @@ namespace Dravelin.Galactica.Client.Gui
 				// The file opens in this machine's viewer for its type; a missing viewer is logged.
 				try
 				{
-					System.Diagnostics.Process.Start(fileStatisticsOpen);
+					System.Diagnostics.Process.Start("xdg-open", "\"" + fileStatisticsOpen + "\"");
 				}
 				catch (Win32Exception exception)
 				{
