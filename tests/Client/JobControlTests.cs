@@ -205,18 +205,27 @@ namespace Dravelin.Tests.Client
                 server.Interval = 100;
                 server.Tick += delegate
                 {
-                    shown.Add(machines.Items[0].SubItems[0].Text);
+                    // The server's events reach the form asynchronously: each next event waits
+                    // until the form shows what the last one gave.
+                    string text = machines.Items[0].SubItems[0].Text;
+                    shown.Add(text);
                     if (step == 0)
                         GalacticaServer.Instance().RaiseProgress(this, new ProgressEventArgs(new OptimizationProgress(3, 0, 0, "Defragmenting"), done));
-                    else if (step == 4)
+                    else if (step == 1 && text == "50%")
                     {
                         ((VirtualMachine)((Project)Server.GetProject(done.ProjectId)).GetMachine(done)).LastSessionId = "done--serial";
                         DeploymentManager.GenerateFakeResult(done, "done--serial", (int)CompletedProgressStatus.Success);
                         ((Project)Server.GetProject(done.ProjectId)).UpdateOptimizationStatisticsHistory(done);
                         GalacticaServer.Instance().RaiseCompletedProgress(this, new CompletedProgressEventArgs(CompletedProgressStatus.Success, null, done));
                     }
-                    else if (step == 8)
+                    else if (step == 2 && text == "100%")
                         GalacticaServer.Instance().RaiseJobCompleted(job, false);
+                    else
+                    {
+                        if (shown.Count > 300)
+                            progress.Close();
+                        return;
+                    }
                     step++;
                 };
                 server.Start();
