@@ -9,7 +9,7 @@ runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tool
 rm -f tests/xunit.xml tests/stderr.txt
 timeout 1800 xvfb-run -a mono --debug "$runner" tests/bin/Debug/net48/Dravelin.Tests.dll -noshadow -nologo -xml tests/xunit.xml "$@" 2> tests/stderr.txt
 rc=$?
-grep -v "^ALSA lib" tests/stderr.txt >&2
+grep -v "ALSA lib" tests/stderr.txt >&2
 [ -f tests/xunit.xml ] || { echo "0 passed, 1 failed"; exit 1; }
 grep -o '<assembly [^>]*' tests/xunit.xml | sed -E 's/.* passed="([0-9]+)" failed="([0-9]+)".*/\1 \2/' \
   | awk '{p+=$1; f+=$2} END {printf "%d passed, %d failed\n", p, f}'
