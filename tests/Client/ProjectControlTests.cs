@@ -398,7 +398,7 @@ namespace Dravelin.Tests.Client
             });
         }
 
-        [Fact(Skip = "Sometimes blocks: the progress window is closed before the server's completion reaches it and waits on its stop question; to be mended")]
+        [Fact]
         public void TheProgressOfARunDrivesTheProgressWindowAndItsEndOpensTheReport()
         {
             IProject project = Server.CreateProject("Progress");

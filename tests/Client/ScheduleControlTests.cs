@@ -37,7 +37,7 @@ namespace Dravelin.Tests.Client
             return runs;
         }
 
-        [Fact(Skip = "Sometimes misses the job-started event when an earlier test left the main window open; to be mended")]
+        [Fact]
         public void TheScheduleShowsTheRunsOfEachDayAndOpensAJob()
         {
             DateTime first = new DateTime(DateTime.Today.Year + 1, 3, 1);

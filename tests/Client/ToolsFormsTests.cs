@@ -107,7 +107,7 @@ namespace Dravelin.Tests.Client
             return File.ReadAllText(path);
         }
 
-        [Fact(Skip = "Its save dialog is sometimes not found in time when run after the other client tests; to be mended")]
+        [Fact]
         public void AReportOfTheChosenMachinesIsSavedAsHtml()
         {
             AddOptimizedMachine("alpha");
@@ -135,7 +135,7 @@ namespace Dravelin.Tests.Client
             });
         }
 
-        [Fact(Skip = "Its save dialog is sometimes not found in time when run after the other client tests; to be mended")]
+        [Fact]
         public void DoneReportFormSavesTheRunsStatisticsAsText()
         {
             VirtualMachineId id = AddOptimizedMachine("alpha");
