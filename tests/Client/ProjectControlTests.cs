@@ -522,5 +522,38 @@ namespace Dravelin.Tests.Client
                 Assert.Equal(vmx, Assert.Single(Server.GetProjects()[0].Machines).ConfigFilePath);
             });
         }
+
+        [Fact]
+        public void AMachineIsAddedByTypingThePathOfItsConfigInTheBrowseWindow()
+        {
+            Server.CreateProject("Typed");
+            string vmx = MakeVmx("typed", 1);
+            bool showTips = Dravelin.Shared.InvApplication.UserSettings.ShowTips;
+            Dravelin.Shared.InvApplication.UserSettings.ShowTips = false;
+            try
+            {
+                FormsDriver.Run(() =>
+                {
+                    ShowPage();
+                    tree.ActiveNode = tree.Nodes[0];
+                    page.StartVirtualMachineSearch();
+                    NetBrowseForm browser = Field<NetBrowseForm>("netBrowser");
+                    FormsDriver.PumpUntil(() => Field<BrowserTree>(browser, "browserTree").Nodes.Count > 2);
+                    InvTextBox path = Field<InvTextBox>(browser, "textBoxOpen");
+                    path.Text = vmx;
+                    Field<InvButton>(browser, "openLocationButton").PerformClick();
+                    FormsDriver.PumpUntil(() => path.Enabled);
+                    Assert.Equal(vmx, browser.SelectedItem);
+                    Field<InvButton>(browser, "addMachineButton").PerformClick();
+                    browser.Close();
+
+                    Assert.Equal(vmx, Assert.Single(Server.GetProjects()[0].Machines).ConfigFilePath);
+                });
+            }
+            finally
+            {
+                Dravelin.Shared.InvApplication.UserSettings.ShowTips = showTips;
+            }
+        }
     }
 }

@@ -74,7 +74,8 @@ namespace Dravelin.Galactica.Client.Helpers
             {
                 LogicalDisk logicalDisk = new LogicalDisk();
                 logicalDisk.Name = ldi.Description;
-                logicalDisk.VolumeName = ldi.Name.ToString() + ":\\";
+                // A root without a letter ("/") is its own volume name.
+                logicalDisk.VolumeName = char.IsLetter(ldi.Name) ? ldi.Name + ":\\" : ldi.Name.ToString();
                 disks.Add(logicalDisk);
             }
 
