@@ -525,6 +525,14 @@ namespace Infragistics.Win.UltraWinTree
 
         internal void BaseBeginEdit() => base.BeginEdit();
 
+        /// <summary>Ends the edit; the tree edits a label again only when asked (BeginEdit).</summary>
+        public new void EndEdit(bool cancel)
+        {
+            base.EndEdit(cancel);
+            if (this.Tree != null)
+                this.Tree.LabelEdit = false;
+        }
+
         public new void Remove()
         {
             UltraTree tree = this.Tree;
