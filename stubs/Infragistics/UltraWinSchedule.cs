@@ -272,7 +272,7 @@ namespace Infragistics.Win.UltraWinSchedule
     /// <summary>
     /// A painted month calendar tied to a calendar info: clicking a day selects it there (raising
     /// AfterSelectedDateRangeChange); the arrows in the header change the month. Colours come from
-    /// the appearance and the calendar look.
+    /// the appearance and the calendar look; a day holding appointments is bold.
     /// </summary>
     public class UltraMonthViewMulti : Control, ISupportInitialize
     {
@@ -412,7 +412,12 @@ namespace Infragistics.Win.UltraWinSchedule
                     using (Brush brush = new SolidBrush(back))
                         g.FillRectangle(brush, Rectangle.Inflate(cell, -1, -1));
                 }
-                TextRenderer.DrawText(g, day.Day.ToString(), this.Font, cell, fore, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+                bool activity = false;
+                if (this.calendarInfo != null)
+                    foreach (Appointment appointment in this.calendarInfo.Appointments)
+                        activity |= appointment.StartDateTime.Date == day;
+                using (Font dayFont = new Font(this.Font, activity ? FontStyle.Bold : FontStyle.Regular))
+                    TextRenderer.DrawText(g, day.Day.ToString(), dayFont, cell, fore, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
             }
             Color border = this.Appearance.BorderColor.IsEmpty ? SystemColors.ControlDark : this.Appearance.BorderColor;
             using (Pen pen = new Pen(border))
