@@ -27,6 +27,18 @@ namespace Infragistics.Win.UltraWinEditors
         public EditorButtonsCollection ButtonsRight { get; } = new EditorButtonsCollection();
         public ScrollBars Scrollbars { get { return this.ScrollBars; } set { this.ScrollBars = value; } }
 
+        /// <summary>
+        /// A multi-line editor keeps the height it was given before it was shown, however low (mono's
+        /// text box grows to a line's height when its window is made).
+        /// </summary>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            int height = this.Height;
+            base.OnHandleCreated(e);
+            if (this.Multiline && this.Height != height)
+                this.Height = height;
+        }
+
         public void BeginInit() { }
 
         public void EndInit() { }

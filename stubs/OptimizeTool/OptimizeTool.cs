@@ -1,8 +1,9 @@
 // Stand-in for OptimizeTool.exe, the tool the server launches to optimize one virtual machine. It
 // reads the machine's config and the optimization settings, reports its four stages to the server
 // through the vUtils protocol, stops when asked to break, leaves the result XML in
-// <log folder>/OptimizeTool/Statistics and exits with a CompletedProgressStatus code. It changes no
-// disk image: every size it reports is measured from the files.
+// <log folder>/OptimizeTool/Statistics, logs its run in <log folder>/OptimizeTool and exits with a
+// CompletedProgressStatus code. It changes no disk image: every size it reports is measured from
+// the files.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -111,6 +112,7 @@ namespace Dravelin.Galactica.OptimizeTool
                 Console.Error.WriteLine("The status channel could not be opened.");
             }
 
+            WriteLog("Optimizing " + configFile + " with " + settingsFile);
             ExitCode code;
             try
             {
@@ -123,10 +125,12 @@ namespace Dravelin.Galactica.OptimizeTool
             catch (Exception ex)
             {
                 Console.Error.WriteLine(ex);
+                WriteLog(ex.ToString());
                 code = ExitCode.Terminated;
             }
 
             WriteResult(code);
+            WriteLog("Finished: " + code);
             finished = true;
             if (listener != null)
             {
@@ -342,6 +346,8 @@ namespace Dravelin.Galactica.OptimizeTool
         {
             lock (statusLock)
             {
+                if (status.CurrentOperationId != stage || status.CurrentOperationString != text)
+                    WriteLog("Stage " + stage + ": " + text);
                 status.CurrentOperationId = stage;
                 status.CurrentOperationString = text.Length < ResponseToolStatus.OperationStringLength ?
                     text : text.Substring(0, ResponseToolStatus.OperationStringLength - 1);
@@ -409,13 +415,9 @@ namespace Dravelin.Galactica.OptimizeTool
                 return;
             try
             {
-                StringBuilder logFolder = new StringBuilder(260);
-                NativeMethods.GetLogFolderPath(logFolder, logFolder.Capacity);
-                string folder = Path.Combine(logFolder.ToString(), "OptimizeTool", "Statistics");
+                string folder = Path.Combine(ToolLogFolder(), "Statistics");
                 Directory.CreateDirectory(folder);
-                string name = sessionId;
-                foreach (char c in Path.GetInvalidFileNameChars())
-                    name = name.Replace(c, '_');
+                string name = SessionFileName();
 
                 XmlWriterSettings settings = new XmlWriterSettings();
                 settings.Indent = true;
@@ -456,6 +458,43 @@ namespace Dravelin.Galactica.OptimizeTool
             catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 Console.Error.WriteLine("The result could not be written: " + ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// &lt;log folder&gt;/OptimizeTool, where the client's support archive collects the tool's logs.
+        /// </summary>
+        private static string ToolLogFolder()
+        {
+            StringBuilder logFolder = new StringBuilder(260);
+            NativeMethods.GetLogFolderPath(logFolder, logFolder.Capacity);
+            return Path.Combine(logFolder.ToString(), "OptimizeTool");
+        }
+
+        private string SessionFileName()
+        {
+            string name = sessionId;
+            foreach (char c in Path.GetInvalidFileNameChars())
+                name = name.Replace(c, '_');
+            return name;
+        }
+
+        /// <summary>
+        /// Adds a time-stamped line to the run's log, &lt;log folder&gt;/OptimizeTool/&lt;session id&gt;.log.
+        /// </summary>
+        private void WriteLog(string line)
+        {
+            if (sessionId == null)
+                return;
+            try
+            {
+                Directory.CreateDirectory(ToolLogFolder());
+                File.AppendAllText(Path.Combine(ToolLogFolder(), SessionFileName() + ".log"),
+                    DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture) + " " + line + Environment.NewLine);
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                Console.Error.WriteLine("The log could not be written: " + ex.Message);
             }
         }
 

@@ -393,7 +393,7 @@ namespace Dravelin.Tests.Client
                 List<string> messages = new List<string>();
                 Drive(() => Field<ToolStripMenuItem>("projectRunOptimizationMenuItem").PerformClick(), Box(DialogResult.OK, messages));
 
-                Assert.Equal("The licence service has no free licence.", messages[0]);
+                Assert.Equal("No licence is available.", messages[0]);
                 Assert.Empty(Server.GetOptimizationHistory(id));
             });
         }

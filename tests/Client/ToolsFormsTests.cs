@@ -198,6 +198,9 @@ namespace Dravelin.Tests.Client
             FormsDriver.Run(() =>
             {
                 MainForm.Instance();
+                string toolLogs = Path.Combine(Server.GetLogsDirectory(), "OptimizeTool");
+                Directory.CreateDirectory(toolLogs);
+                File.WriteAllText(Path.Combine(toolLogs, "support-test.log"), "Finished: Success");
                 using (SupportForm form = new SupportForm())
                 {
                     form.Initialize();
@@ -208,7 +211,10 @@ namespace Dravelin.Tests.Client
                     string zip = result.Text.Substring(0, result.Text.IndexOf(".zip") + 4);
                     zip = zip.Substring(zip.LastIndexOf(Path.GetTempPath()));
                     using (ICSharpCode.SharpZipLib.Zip.ZipFile archive = new ICSharpCode.SharpZipLib.Zip.ZipFile(zip))
-                        Assert.True(archive.Count > 0);
+                    {
+                        Assert.NotNull(archive.GetEntry(Path.GetFileName(Dravelin.Shared.Utils.Log.File)));
+                        Assert.NotNull(archive.GetEntry("support-test.log"));
+                    }
 
                     DateTime sent = DateTime.Now.AddSeconds(-1);
                     FormsDriver.Find<TextBox>(form, "textBoxMessage").Text = "The run hangs";

@@ -180,7 +180,6 @@ namespace Dravelin.Shared.Forms
             // PreferencesFormBase
             // 
             this.AcceptButton = this.buttonOK;
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.CancelButton = this.buttonCancel;
             this.ClientSize = new System.Drawing.Size(494, 401);
             this.Controls.Add(this.buttonCancel);
