@@ -1,4 +1,6 @@
+using System.Linq;
 using System.Windows.Forms;
+using Dravelin.Galactica.Client;
 using Dravelin.Galactica.Client.Gui;
 using Dravelin.Tests.Shared;
 using Xunit;
@@ -12,6 +14,7 @@ namespace Dravelin.Tests.Client
         public void TheMainWindowOpensWithItsPagesOnTheServersProjects()
         {
             Server.CreateProject("Shown");
+            UserSettings.Current.ShowTips = true;
 
             FormsDriver.Run(() =>
             {
@@ -22,6 +25,9 @@ namespace Dravelin.Tests.Client
                 Assert.IsType<ProjectControl>(pages.TabPages[0].Controls[0]);
                 Assert.Equal("Shown", FormsDriver.Find<Dravelin.Galactica.Client.Gui.Components.ProfilesTreeView>(form).Nodes[0].Text);
                 Assert.Equal(4, FormsDriver.Find<MenuStrip>(form).Items.Count);
+
+                // The Projects page's hint shows once the window is on screen.
+                FormsDriver.PumpUntil(() => Application.OpenForms.Cast<Form>().Any(open => open.Visible && open.GetType().Name == "BalloonForm"));
             });
         }
     }

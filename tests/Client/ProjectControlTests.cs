@@ -547,7 +547,9 @@ namespace Dravelin.Tests.Client
                     Field<InvButton>(browser, "addMachineButton").PerformClick();
                     browser.Close();
 
-                    Assert.Equal(vmx, Assert.Single(Server.GetProjects()[0].Machines).ConfigFilePath);
+                    IVirtualMachine kept = Assert.Single(Server.GetProjects()[0].Machines);
+                    Assert.Equal(vmx, kept.ConfigFilePath);
+                    Assert.Equal("typed", kept.Name);
                 });
             }
             finally

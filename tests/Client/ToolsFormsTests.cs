@@ -238,6 +238,8 @@ namespace Dravelin.Tests.Client
                     form.Show();
                     Application.DoEvents();
                     Assert.Contains(Application.ProductVersion, FormsDriver.Find<Label>(form, "labelVersion").Text);
+                    // What Application.ProductVersion reads when the client runs: the plain version, no source revision.
+                    Assert.Equal("1.0.0", typeof(AboutForm).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion);
                     Assert.Equal(ClientString("ActivationErrorCode_LicenseIsNotAvailable"), FormsDriver.Find<Label>(form, "labelRegisteredToValue").Text);
                 }
             });

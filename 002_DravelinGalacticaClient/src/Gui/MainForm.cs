@@ -171,6 +171,14 @@ namespace Dravelin.Galactica.Client.Gui
             base.OnLoad(e);
             foreach (MainTabPage page in Pages)
                 page.Initialize();
+        }
+
+        /// <summary>
+        /// The first page becomes current once the window is on screen, so that its hint can show.
+        /// </summary>
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
             ActivatePage();
         }
 
@@ -184,11 +192,15 @@ namespace Dravelin.Galactica.Client.Gui
                     return;
                 }
                 currentPage.OnDeactivating();
+                // Its hint goes with the page (the tab control does not tell the page's controls that they are hidden).
+                if (currentPage.Baloon != null)
+                    currentPage.Baloon.Hide();
             }
         }
 
         /// <summary>
-        /// Tells the page now shown that it is current; its hint shows the first time.
+        /// Tells the page now shown that it is current; its hint shows the first time, once the page
+        /// is drawn (a tab's page is shown after the tab control tells that it is selected).
         /// </summary>
         private void ActivatePage()
         {
@@ -200,7 +212,7 @@ namespace Dravelin.Galactica.Client.Gui
             page.Tag = true;
             page.OnActivated();
             if (first && page.Baloon != null && (InvApplication.UserSettings == null || InvApplication.UserSettings.ShowTips))
-                page.Baloon.Show();
+                BeginInvoke(new MethodInvoker(page.Baloon.Show));
         }
 
         private void ShowPage(MainTabPage page)

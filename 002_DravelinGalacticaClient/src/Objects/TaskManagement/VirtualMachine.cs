@@ -44,6 +44,8 @@ namespace Dravelin.Galactica.Client.Objects.TaskManagement
         internal VirtualMachine(string path)
         {
             this.path = path;
+            // Named after its config file, as the server names a repository's machines.
+            this.name = System.IO.Path.GetFileNameWithoutExtension(path);
         }
 
         internal VirtualMachine()
