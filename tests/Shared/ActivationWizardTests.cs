@@ -60,6 +60,22 @@ namespace Dravelin.Tests.Shared
             }
         }
 
+        private class CheckingWizard : WizardBase
+        {
+            protected override WizardForm CreateForm() { return new WizardForm(); }
+
+            protected override void CreateSteps()
+            {
+                StepsManager.AddStep(new CheckingStep());
+                StepsManager.AddStep(new WizardStepControl());
+            }
+        }
+
+        private class CheckingStep : WizardStepControl
+        {
+            public override void UpdateData() { throw new InvValidationException("The name is missing."); }
+        }
+
         /// <summary>
         /// Shows the wizard's form, clicks Next from the welcome step and runs the test on it.
         /// </summary>
@@ -141,6 +157,28 @@ namespace Dravelin.Tests.Shared
                 Assert.IsType<ActivationResponseControl>(wizard.StepsManager.CurrentStep);
             });
             Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void NextWithInvalidDataShowsTheWarningAndKeepsTheStepUsable()
+        {
+            FormsDriver.Run(delegate
+            {
+                CheckingWizard wizard = new CheckingWizard();
+                using (WizardForm form = wizard.CreateWizardForm())
+                {
+                    form.Show();
+                    FormsDriver.PumpUntil(() => wizard.StepsManager.CurrentStep.Parent != null);
+                    Assert.Equal("The name is missing.", FormsDriver.Answer(FormsDriver.Find<Button>(form, "buttonNext").PerformClick, DialogResult.OK));
+
+                    Assert.IsType<CheckingStep>(wizard.StepsManager.CurrentStep);
+                    Assert.True(wizard.StepsManager.CurrentStep.Active);
+                    Assert.False(wizard.StepsManager.CurrentStep.UseWaitCursor);
+                    foreach (string button in new[] { "buttonNext", "buttonBack", "buttonCancel" })
+                        Assert.True(FormsDriver.Find<Button>(form, button).Enabled, button);
+                    form.DialogResult = DialogResult.OK;
+                }
+            });
         }
 
         [Fact]

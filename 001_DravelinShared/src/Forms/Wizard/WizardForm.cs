@@ -399,8 +399,17 @@ namespace Dravelin.Shared.Forms.Wizard
             StepsManager.CurrentStep.UseWaitCursor = true;
             StepsManager.CurrentStep.Active = false;
 
-            // This raises an exception if current step's data is not correct
-            StepsManager.CurrentStep.UpdateData();
+            // This raises an exception if current step's data is not correct; the completion
+            // handler reports it and re-enables the buttons and the step.
+            try
+            {
+                StepsManager.CurrentStep.UpdateData();
+            }
+            catch (Exception ex)
+            {
+                NextActionCompleted(this, new RunWorkerCompletedEventArgs(null, ex, false));
+                return;
+            }
 
             // Run primary action
             NextActionWorker.RunWorkerAsync();
