@@ -16,5 +16,11 @@ namespace Dravelin.Tests.Shared
             ArgumentException exception = Assert.Throws<ArgumentException>(() => Translator.GetString(typeof(InvException), "NoSuchKey"));
             Assert.Contains("InvException_NoSuchKey", exception.Message);
         }
+
+        [Fact]
+        public void FormatsAStringOfTheCallersOwnTable()
+        {
+            Assert.Equal("Hello, Dravelin.", Translator.GetFormattedString("TranslatorTests_Greeting", "Dravelin"));
+        }
     }
 }

@@ -85,11 +85,13 @@ namespace Dravelin.Shared.Utils {
 
 		//------------------------------------------------------------------------------------
 		//------------------------------------------------------------------------------------
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string GetFormattedString(string key, params object[] args) {
 			StringBuilder sb = new StringBuilder();
             // Placeholders in the translated text must match the args count, or AppendFormat
-            // throws FormatException.
-            return sb.AppendFormat(CultureInfo, GetString(key), args).ToString();
+            // throws FormatException. As in GetString(string), the key is looked up in the
+            // calling assembly.
+            return sb.AppendFormat(CultureInfo, GetString(Assembly.GetCallingAssembly(), key), args).ToString();
 		}
 		#endregion
 	}
