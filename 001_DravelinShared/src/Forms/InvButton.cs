@@ -103,8 +103,12 @@ namespace Dravelin.Shared.Forms
             this.UpdateApearances();
         }
 
-        private Image GetBackground(InvButtonState state)
+        private Image GetBackground(InvButtonState state, Image previous)
         {
+            // The background being replaced is no longer drawn, so its bitmap is freed.
+            if (previous != null)
+                previous.Dispose();
+
             // A zero-width or zero-height control cannot back a Bitmap, so the background is
             // cleared. OnSizeChanged rebuilds it once a positive size arrives.
             if (this.Width <= 0 || this.Height <= 0)
@@ -128,18 +132,18 @@ namespace Dravelin.Shared.Forms
         {
             // Only this background and the text colour depend on Enabled. The hover and pressed
             // images stay the same.
-            this.Appearance.ImageBackground = this.GetBackground(this.Enabled ? InvButtonState.Enabled : InvButtonState.Disabled);
+            this.Appearance.ImageBackground = this.GetBackground(this.Enabled ? InvButtonState.Enabled : InvButtonState.Disabled, this.Appearance.ImageBackground);
             this.Appearance.ForeColor = this.Enabled ? InvExtendedColor.ButtonText : InvExtendedColor.ButtonTextDisabled;
         }
 
         protected virtual void UpdateHotTrackAppearance()
         {
-            this.HotTrackAppearance.ImageBackground = this.GetBackground(InvButtonState.Hover);
+            this.HotTrackAppearance.ImageBackground = this.GetBackground(InvButtonState.Hover, this.HotTrackAppearance.ImageBackground);
         }
 
         protected virtual void UpdatePressedAppearance()
         {
-            this.PressedAppearance.ImageBackground = this.GetBackground(InvButtonState.Pressed);
+            this.PressedAppearance.ImageBackground = this.GetBackground(InvButtonState.Pressed, this.PressedAppearance.ImageBackground);
         }
 
         protected virtual void UpdateApearances()
@@ -174,6 +178,12 @@ namespace Dravelin.Shared.Forms
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                foreach (Infragistics.Win.Appearance appearance in new Infragistics.Win.Appearance[] { this.Appearance, this.HotTrackAppearance, this.PressedAppearance })
+                    if (appearance.ImageBackground != null)
+                        appearance.ImageBackground.Dispose();
             }
             base.Dispose(disposing);
         }
