@@ -96,7 +96,8 @@ namespace Dravelin.Shared.Forms
             if (showBorder)
             {
                 // It won't necessarily draw anything only when the panel has non zero size
-                e.Graphics.DrawRectangle(new Pen(InvColor.ControlBorder), 0, 0, Width - 1, Height - 1);
+                using (Pen pen = new Pen(InvColor.ControlBorder))
+                    e.Graphics.DrawRectangle(pen, 0, 0, Width - 1, Height - 1);
             }
 
             base.OnPaint(e);

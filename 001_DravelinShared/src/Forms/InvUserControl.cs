@@ -123,6 +123,7 @@ namespace Dravelin.Shared.Forms
 				{
 					toolTipManager = new InvToolTipManager();
                     toolTipManager.DisplayStyle = ToolTipDisplayStyle.Default;
+                    components.Add(toolTipManager);
 				}
 				return toolTipManager;
 			}

@@ -168,12 +168,14 @@ namespace Dravelin.Shared.Forms.Tips
 				(InvApplication.UserSettings.InvisibleTips == null || 
 				!InvApplication.UserSettings.InvisibleTips.Contains(key))))
 			{
-				TipForm tip = new TipForm(key, question, additionalDescription);
-				tip.Initialize();
-				// This is applied after Initialize, so it overrides the init steps. With false the
-				// box stays checked, and the tip cannot be hidden.
-				tip.checkShowAgain.Enabled = canDisable;
-				return tip.ShowDialog();
+				using (TipForm tip = new TipForm(key, question, additionalDescription))
+				{
+					tip.Initialize();
+					// This is applied after Initialize, so it overrides the init steps. With false the
+					// box stays checked, and the tip cannot be hidden.
+					tip.checkShowAgain.Enabled = canDisable;
+					return tip.ShowDialog();
+				}
 			}
 			else
 			{

@@ -130,11 +130,13 @@ namespace Dravelin.Shared.License.Wizard.Steps
 
         private void OnProxyClicked(object sender, EventArgs e)
         {
-            ActivationProxyForm proxyForm = new ActivationProxyForm();
-            proxyForm.Initialize();
-            //set proper icon for the form
-            proxyForm.Icon = this.ParentForm.Icon;
-            proxyForm.ShowDialog();
+            using (ActivationProxyForm proxyForm = new ActivationProxyForm())
+            {
+                proxyForm.Initialize();
+                //set proper icon for the form
+                proxyForm.Icon = this.ParentForm.Icon;
+                proxyForm.ShowDialog();
+            }
         }
 
         private bool OnlineActivation
