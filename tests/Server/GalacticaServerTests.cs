@@ -98,6 +98,19 @@ namespace Dravelin.Tests.Server
         }
 
         [Fact]
+        public void ProjectSettingsReadFromTheirFileAreDefaultAndCompareAllJunkMasks()
+        {
+            Project project = (Project)Server.CreateProject("Settings");
+            OptimizationSettings first = new OptimizationSettings(), second = new OptimizationSettings();
+            first.LoadFrom(project.OptimizationSettingsFilePath);
+            second.LoadFrom(project.OptimizationSettingsFilePath);
+
+            Assert.True(first.Default);
+            second.JunkFileMasks.Add("*.log");
+            Assert.False(first.EqualTo(second));
+        }
+
+        [Fact]
         public void CredentialsAreKeptForAHost()
         {
             Assert.False(Server.HasComputerCredentials("localhost"));

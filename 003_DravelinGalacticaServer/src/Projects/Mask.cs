@@ -27,17 +27,14 @@ namespace Dravelin.Galactica.Server.Projects
                 Value &= ~(1u << flag);
         }
 
-        public void SetAllFlags(bool enabled)
+        public void SetAllFlags(bool enabled, int count)
         {
-            Value = (enabled) ? uint.MaxValue : 0;
+            Value = (enabled) ? uint.MaxValue >> (FlagCount - count) : 0;
         }
         
-        public bool AllFlagsEnabled
+        public bool AllFlagsEnabled(int count)
         {
-            get
-            {
-                return Value == uint.MaxValue;
-            }
+            return Value == uint.MaxValue >> (FlagCount - count);
         }
     }
 }

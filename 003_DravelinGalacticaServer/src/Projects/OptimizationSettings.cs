@@ -198,8 +198,8 @@ namespace Dravelin.Galactica.Server.Projects
 		}
 
 		/// <summary>
-		/// True only when every flag in every group is set; setting it turns every flag in every
-		/// group on or off together.
+		/// True only when every flag of every group's sections is set; setting it turns them all on
+		/// or off together, leaving the bits above them clear.
 		/// </summary>
 		internal bool AllEnabled
 		{
@@ -207,7 +207,7 @@ namespace Dravelin.Galactica.Server.Projects
 			{
 				for (int i = 0; i < OptimizationTypeCount; i++)
 				{
-					if (!this.settings[i].AllFlagsEnabled)
+					if (!this.settings[i].AllFlagsEnabled(SettingsSections[i].Length))
 						return false;
 				}
 				return true;
@@ -215,7 +215,7 @@ namespace Dravelin.Galactica.Server.Projects
 			set
 			{
 				for (int i = 0; i < OptimizationTypeCount; i++)
-					this.settings[i].SetAllFlags(value);
+					this.settings[i].SetAllFlags(value, SettingsSections[i].Length);
 			}
 		}
 
@@ -272,15 +272,11 @@ namespace Dravelin.Galactica.Server.Projects
 				LoadDefaultJunkFiles();
 		}
 
-		/// <summary>
-		/// Does not look at the page file settings, so a non-default page file still counts as
-		/// default here.
-		/// </summary>
 		public Boolean Default
 		{
 			get
 			{
-				return AllEnabled && JunkFilesDefault;
+				return AllEnabled && JunkFilesDefault && pagefile.Default;
 			}
 		}
 
@@ -304,90 +300,96 @@ namespace Dravelin.Galactica.Server.Projects
 			junkMasks.Clear();
 
 			System.Xml.XmlReader reader = System.Xml.XmlReader.Create(filePath, settings);
-			while (reader.Read())
+			try
 			{
-				// Every start element inside JunkFiles adds its first attribute as a mask,
-				// whatever the element is named.
-				if (reader.IsStartElement())
+				while (reader.Read())
 				{
-					if (junkFileSection)
+					// Every start element inside JunkFiles adds its first attribute as a mask,
+					// whatever the element is named.
+					if (reader.IsStartElement())
 					{
-						// Add new junk file mask
-						if (reader.HasAttributes)
-							junkMasks.Add(reader[0]); 
-					}
-					else if (maskIndex != -1)
-					{
-						// Flag positions follow the order of SettingsSections, so reordering those
-						// names changes which bit each saved element sets.
-						int flagCount = SettingsSections[maskIndex].Length;
-						for(byte BitMaskIndex = 0; BitMaskIndex < flagCount; BitMaskIndex++)
+						if (junkFileSection)
 						{
-							if(SettingsSections[maskIndex][BitMaskIndex] == reader.Name)
+							// Add new junk file mask
+							if (reader.HasAttributes)
+								junkMasks.Add(reader[0]); 
+						}
+						else if (maskIndex != -1)
+						{
+							// Flag positions follow the order of SettingsSections, so reordering those
+							// names changes which bit each saved element sets.
+							int flagCount = SettingsSections[maskIndex].Length;
+							for(byte BitMaskIndex = 0; BitMaskIndex < flagCount; BitMaskIndex++)
 							{
-								if (!reader.HasAttributes)
-									break;
-
-								// If found pagefile settings section...
-								if (BitMaskIndex == PagefileSettingsIndex)
+								if(SettingsSections[maskIndex][BitMaskIndex] == reader.Name)
 								{
-									SetOperationEnabled(maskIndex, BitMaskIndex, reader.GetAttribute(ValueAttribute) == EnabledValue);
+									if (!reader.HasAttributes)
+										break;
 
-									// The copy is changed and written back, which matters if
-									// PagefileSettings is a value type.
-									PagefileSettings tmp = pagefile;
-									tmp.Enabled = reader.GetAttribute(PageFileEnabledAttribute) == EnabledValue;
-									if (tmp.Enabled)
+									// If found pagefile settings section...
+									if (BitMaskIndex == PagefileSettingsIndex)
 									{
-										// Sizes are read only when the page file is enabled; a
-										// missing or non-numeric size attribute then makes
-										// Int32.Parse throw.
-										tmp.MinimumSize = Int32.Parse(reader.GetAttribute(PageFileMinSizeAttribute));
-										tmp.MaximumSize = Int32.Parse(reader.GetAttribute(PageFileMaxSizeAttribute));
+										SetOperationEnabled(maskIndex, BitMaskIndex, reader.GetAttribute(ValueAttribute) == EnabledValue);
+
+										// The copy is changed and written back, which matters if
+										// PagefileSettings is a value type.
+										PagefileSettings tmp = pagefile;
+										tmp.Enabled = reader.GetAttribute(PageFileEnabledAttribute) == EnabledValue;
+										if (tmp.Enabled)
+										{
+											// Sizes are read only when the page file is enabled; a
+											// missing or non-numeric size attribute then makes
+											// Int32.Parse throw.
+											tmp.MinimumSize = Int32.Parse(reader.GetAttribute(PageFileMinSizeAttribute));
+											tmp.MaximumSize = Int32.Parse(reader.GetAttribute(PageFileMaxSizeAttribute));
+										}
+										pagefile = tmp;
+										reader.MoveToElement();
+										break;
 									}
-									pagefile = tmp;
-									reader.MoveToElement();
+
+									// For other flags only the first attribute is read, so the value
+									// attribute must come first.
+									SetOperationEnabled(maskIndex, BitMaskIndex, reader[0] == EnabledValue);
 									break;
 								}
-
-								// For other flags only the first attribute is read, so the value
-								// attribute must come first.
-								SetOperationEnabled(maskIndex, BitMaskIndex, reader[0] == EnabledValue);
-								break;
 							}
-						}
-					}
-					else
-					{
-						if (reader.Name == JunkFileSection)
-						{
-							// Found junk file section, set flag
-							junkFileSection = true;
 						}
 						else
 						{
-							// Search for flags section
-							for(int sectionCounter = 0; sectionCounter < OptimizationTypeCount; sectionCounter++)
+							if (reader.Name == JunkFileSection)
 							{
-								if(SettingsGroupSections[sectionCounter] == reader.Name)
+								// Found junk file section, set flag
+								junkFileSection = true;
+							}
+							else
+							{
+								// Search for flags section
+								for(int sectionCounter = 0; sectionCounter < OptimizationTypeCount; sectionCounter++)
 								{
-									maskIndex = sectionCounter;
-									break;
+									if(SettingsGroupSections[sectionCounter] == reader.Name)
+									{
+										maskIndex = sectionCounter;
+										break;
+									}
 								}
 							}
 						}
 					}
-				}
-				else if (junkFileSection)
-				{
-					junkFileSection = false;
-				}
-				else if (maskIndex != -1)
-				{
-					maskIndex = -1;
+					else if (junkFileSection)
+					{
+						junkFileSection = false;
+					}
+					else if (maskIndex != -1)
+					{
+						maskIndex = -1;
+					}
 				}
 			}
-			reader.Close();
+			finally
+			{
+				reader.Close();
+			}
 		}
 
 		/// <summary>
@@ -472,8 +474,7 @@ namespace Dravelin.Galactica.Server.Projects
 
 		/// <summary>
 		/// Restores all flags, the default junk masks and the page file defaults, but only when
-		/// Default is false. Because Default ignores the page file, a changed page file is not
-		/// reset while flags and masks are already default.
+		/// Default is false.
 		/// </summary>
 		public void SetDefault()
 		{
@@ -490,8 +491,8 @@ namespace Dravelin.Galactica.Server.Projects
 		#region IEqualBase<IOptimizationSettings> Members
 
 		/// <summary>
-		/// The mask check is one-way, only asking that each local mask appears in the other list,
-		/// so extra masks in the other object or a different order still compare equal.
+		/// Both junk mask lists must have the same length and each local mask must appear in the
+		/// other list, so a different order still compares equal.
 		/// </summary>
 		public bool EqualTo(IOptimizationSettings obj)
 		{
@@ -501,6 +502,8 @@ namespace Dravelin.Galactica.Server.Projects
 			for(int i = 0; i < OptimizationTypeCount; i++)
 				if (!this.settings[i].Equals(settings.settings[i]))
 					return false;
+			if (junkMasks.Count != settings.junkMasks.Count)
+				return false;
 			foreach (String str in junkMasks)
 				if (!settings.junkMasks.Contains(str))
 					return false;
