@@ -70,6 +70,8 @@ namespace Dravelin.Tests.Server
                 Assert.Throws<GalacticaFunctionalException>(() => Server.CreateMachine(project.ID + 1, "one", vmx)).ErrorCode);
             Assert.Equal(FunctionalErrorCode.InvalidVmId,
                 Assert.Throws<GalacticaFunctionalException>(() => Server.InvalidateMachine(new VirtualMachineId(project.ID, 99))).ErrorCode);
+            Assert.Equal(FunctionalErrorCode.InvalidVmId,
+                Assert.Throws<GalacticaFunctionalException>(() => Server.InvalidateMachine(new VirtualMachineId(project.ID, 5, 1))).ErrorCode);
         }
 
         [Fact]
@@ -89,6 +91,8 @@ namespace Dravelin.Tests.Server
             Assert.Same(machines[0].Name, Server.GetRepositoryMachine(id, machines[0].ID).Name);
             Assert.Equal(FunctionalErrorCode.RepositoryExists,
                 Assert.Throws<GalacticaFunctionalException>(() => Server.CreateRepository(project.ID, folder)).ErrorCode);
+            ((Project)Server.GetProject(project.ID)).Reload();
+            Assert.Single(Server.GetProject(project.ID).Repositories);
 
             Directory.Delete(folder, true);
             Assert.Equal(FunctionalErrorCode.RepositoryLoadingFailed,

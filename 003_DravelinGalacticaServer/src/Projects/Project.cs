@@ -200,9 +200,8 @@ namespace Dravelin.Galactica.Server.Projects
                 throw new GalacticaFunctionalException(FunctionalErrorCode.ProjectDirectoryDoesntExist);
             }
 
-            // Only machines are cleared here; repositories are appended, so a second Reload on the
-            // same object duplicates them.
             machines.Clear();
+            repositories.Clear();
 
             XmlReaderSettings xmlReaderSettings = new XmlReaderSettings();
             xmlReaderSettings.IgnoreComments = true;
@@ -254,8 +253,8 @@ namespace Dravelin.Galactica.Server.Projects
                             if (xmlReader.IsEmptyElement)
                             {
                                 IVirtualMachine machine;
-                                // Machines with an empty id are built but never added, so they
-                                // drop out of the list and disappear at the next save.
+                                // A machine with an empty id gets a new one, written at the next
+                                // save.
                                 if (machineID.Length == 0)
                                 {
                                     machine = new VirtualMachine(Utility.GenerateId(machines.GetEnumerator()), machineName, machineConfigPath);
@@ -266,13 +265,10 @@ namespace Dravelin.Galactica.Server.Projects
                                     machine = new VirtualMachine(int.Parse(machineID), machineName, machineConfigPath, virtualDisks, machineWarningsVal);
                                 }
 
-                                if (machineID.Length > 0)
-                                {
-                                    machines.Add(machine);
-                                    // Each loaded machine's history is read from its reports
-                                    // folder while loading, so a bad folder fails the whole load.
-                                    UpdateOptimizationStatisticsHistory(new VirtualMachineId(id, machine.ID));
-                                }
+                                machines.Add(machine);
+                                // Each loaded machine's history is read from its reports
+                                // folder while loading, so a bad folder fails the whole load.
+                                UpdateOptimizationStatisticsHistory(new VirtualMachineId(id, machine.ID));
                             }
                         }
                         else if(xmlReader.Name == VirtualDiskSection)
@@ -309,11 +305,8 @@ namespace Dravelin.Galactica.Server.Projects
                             machine = new VirtualMachine(int.Parse(machineID), machineName, machineConfigPath, virtualDisks, machineWarningsVal);
                         }
 
-                        if (machineID.Length > 0)
-                        {
-                            machines.Add(machine);
-                            UpdateOptimizationStatisticsHistory(new VirtualMachineId(id, machine.ID));
-                        }
+                        machines.Add(machine);
+                        UpdateOptimizationStatisticsHistory(new VirtualMachineId(id, machine.ID));
                     }
                 }
             }
@@ -453,9 +446,9 @@ namespace Dravelin.Galactica.Server.Projects
             // the machine up in that repository's cache.
             if (id.RepositoryId != -1)
             {
-                // An unknown repository id leaves repostitory null, and reading CacheMachines then
-                // throws.
                 Repository repostitory = GetRepository(id.RepositoryId) as Repository;
+                if (repostitory == null)
+                    return null;
                 List<IVirtualMachine> repositoryMachines = repostitory.CacheMachines;
 
                 foreach (IVirtualMachine loMachine in repositoryMachines)
