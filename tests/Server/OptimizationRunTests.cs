@@ -105,6 +105,14 @@ namespace Dravelin.Tests.Server
         }
 
         [Fact]
+        public void AJobIdOnStatisticsNotYetLoadedIsKeptWithoutASave()
+        {
+            OptimizationStatistics statistics = new OptimizationStatistics();
+            statistics.JobId = 7;
+            Assert.Equal(7, statistics.JobId);
+        }
+
+        [Fact]
         public void AMachineWithoutDisksEndsNoDisks()
         {
             VirtualMachineId id = AddMachine("empty", 0);

@@ -51,6 +51,7 @@ namespace Dravelin.Galactica.Server.Reports
             Log.Warn("Statistics files was not found.");
             return false;
           }
+          bool moved = true;
           foreach (string statisticFile in statisticFiles) {
             // Move attaching file to the Reports directory.
             string movedStatisticFile = Path.Combine(deploymentReportsPath, Path.GetFileName(statisticFile));
@@ -60,11 +61,13 @@ namespace Dravelin.Galactica.Server.Reports
               File.Delete(statisticFile);
             } catch (IOException exception) {
               Log.Error(exception);
+              moved = false;
             } catch (UnauthorizedAccessException exception) {
               Log.Error(exception);
+              moved = false;
             }
           }
-          return true;
+          return moved;
         }
       }
 

@@ -152,7 +152,8 @@ namespace Dravelin.Galactica.Server.Reports
         /// <summary>
         /// Replaces the in-memory model with the contents of the file. A missing file and any parse
         /// or read error both surface as StatisticsLoadingFailed. The file name is remembered only
-        /// after a successful read, so later saves go to the file that was loaded.
+        /// after a successful read, so later saves go to the file that was loaded; a failed read
+        /// forgets it, so the partly read model is never saved.
         /// </summary>
         public void LoadFrom(string pathFile)
         {
@@ -363,6 +364,7 @@ namespace Dravelin.Galactica.Server.Reports
             catch (Exception ex)
             {
                 Log.ErrorFormat("Error while loading optimization statistics. {0}", ex.Message);
+                fullPath = null;
                 throw new GalacticaFunctionalException(FunctionalErrorCode.StatisticsLoadingFailed);
             }
             finally
@@ -380,8 +382,8 @@ namespace Dravelin.Galactica.Server.Reports
         /// </summary>
         private void Save()
         {
-            // fullPath is set only by LoadFrom, so before a successful load nothing is written.
-            if (fullPath.Length <= 0)
+            // fullPath is set only by a successful LoadFrom, so before one nothing is written.
+            if (string.IsNullOrEmpty(fullPath))
             {
                 return;
             }
