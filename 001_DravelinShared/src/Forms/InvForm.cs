@@ -257,6 +257,10 @@ namespace Dravelin.Shared.Forms
 				{
 					components.Dispose();
 				}
+				if( toolTipManager != null )
+				{
+					toolTipManager.Dispose();
+				}
 			}
 			base.Dispose( disposing );
 		}
