@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using Dravelin.Galactica.Server;
 using Dravelin.Galactica.Server.Common;
+using Dravelin.Galactica.Server.Common.Computer;
+using Dravelin.Galactica.Server.Common.Net;
 using Dravelin.Galactica.Server.Common.Exceptions;
 using Dravelin.Galactica.Server.Licensing;
 using Dravelin.Galactica.Server.Projects;
@@ -105,6 +107,21 @@ namespace Dravelin.Tests.Server
             Server.SetComputerCredentials("localhost", "admin", "secret");
 
             Assert.True(Server.HasComputerCredentials("localhost"));
+        }
+
+        [Fact]
+        public void AComputerIsFoundByItsAddressAndSkipsADiskWithoutVolumes()
+        {
+            Computer computer = new Computer("localhost");
+            HashSet<Computer> computers = new HashSet<Computer> { computer };
+
+            Assert.Contains(new Computer("localhost"), computers);
+            Assert.Contains((Computer)computer.Clone(), computers);
+
+            computer.PhysicalDisks = new PhysicalDisksList { new PhysicalDisk() };
+            Assert.Empty(computer.DisksToMigration);
+            Assert.Empty(computer.DisksToOsMigration);
+            Assert.Empty(computer.DisksWithOs);
         }
 
         [Fact]

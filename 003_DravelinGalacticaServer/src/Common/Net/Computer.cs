@@ -294,6 +294,8 @@ namespace Dravelin.Galactica.Server.Common.Net
 
                 foreach (PhysicalDisk physicalDisk in physicalDisks)
                 {
+                    if (physicalDisk.LogicalDisks == null)
+                        continue;
                     foreach (LogicalDisk disk in physicalDisk.LogicalDisks)
                     {
                         if (disk.Migrate)
@@ -315,6 +317,8 @@ namespace Dravelin.Galactica.Server.Common.Net
 
                 foreach (PhysicalDisk physicalDisk in physicalDisks)
                 {
+                    if (physicalDisk.LogicalDisks == null)
+                        continue;
                     foreach (LogicalDisk disk in physicalDisk.LogicalDisks)
                     {
                         if (disk.ContainsOsToMigrate)
@@ -354,6 +358,8 @@ namespace Dravelin.Galactica.Server.Common.Net
 
                 foreach (PhysicalDisk physicalDisk in physicalDisks)
                 {
+                    if (physicalDisk.LogicalDisks == null)
+                        continue;
                     foreach (LogicalDisk disk in physicalDisk.LogicalDisks)
                     {
                         if (disk.ContainsOs)
@@ -401,9 +407,8 @@ namespace Dravelin.Galactica.Server.Common.Net
 
         public override int GetHashCode()
         {
-            // Uses the hash based on the reference, not the IP address, so equal computers can
-            // hash differently in dictionaries.
-            return base.GetHashCode();
+            // Hashes the primary IP address that Equals compares, so equal computers hash alike.
+            return PrimaryIpAddress != null ? PrimaryIpAddress.GetHashCode() : base.GetHashCode();
         }
         #endregion
         #region ICloneable Members
