@@ -1,7 +1,9 @@
 using System;
+using System.Threading;
 using Dravelin.Galactica.Server;
 using Dravelin.Galactica.Server.Common;
 using Dravelin.Galactica.Server.Common.Exceptions;
+using Dravelin.Galactica.Server.Events;
 using Dravelin.Galactica.Server.Jobs;
 using Xunit;
 
@@ -40,6 +42,23 @@ namespace Dravelin.Tests.Server
             Server.RemoveJob(stored);
             Assert.Empty(Server.GetJobs());
             Server.RemoveMachine(first);
+        }
+
+        [Fact]
+        public void AJobWhoseTimedStartFailsIsNotLeftStarted()
+        {
+            DateTime soon = DateTime.Now.AddSeconds(5);
+            IJob job = Server.CreateJob("Timed", new DateTime(soon.Year, soon.Month, soon.Day, soon.Hour, soon.Minute, 1).AddMinutes(1));
+            ManualResetEvent started = new ManualResetEvent(false);
+            JobStartedEventHandler failing = e => { started.Set(); throw new InvalidOperationException("listener failed"); };
+            GalacticaServer.Instance().jobStartedEvent += failing;
+
+            Assert.True(started.WaitOne(70000));
+            for (int i = 0; i < 50 && job.IsStarted; i++)
+                Thread.Sleep(100);
+            GalacticaServer.Instance().jobStartedEvent -= failing;
+
+            Assert.False(job.IsStarted);
         }
     }
 }

@@ -299,6 +299,7 @@ namespace Dravelin.Galactica.Server.Jobs
                 catch (Exception ex)
                 {
                     Log.ErrorFormat("Execution job {0} is failed. {1}", (job as Job).ID, ex.Message);
+                    isStarted = false;
                     return;
                 }
             }
