@@ -8,6 +8,7 @@ using Dravelin.Galactica.Server.Common;
 using Dravelin.Galactica.Server.Common.Net;
 using Dravelin.Galactica.Server.Events;
 using Dravelin.Galactica.Server.Helpers;
+using Dravelin.Galactica.Server.Jobs;
 using Dravelin.Galactica.Server.Licensing;
 using Dravelin.Galactica.Server.Projects;
 using Dravelin.Galactica.Server.Reports;
@@ -137,6 +138,28 @@ namespace Dravelin.Tests.Server
         }
 
         [Fact]
+        public void ARunCancelledBeforeItStartsEndsCancelled()
+        {
+            Job.JobMachineId removed = new Job.JobMachineId();
+            removed.machineId = new VirtualMachineId(Server.CreateProject("Gone").ID, 1);
+            VMachineOptimizer optimizer = new VMachineOptimizer(removed);
+            optimizer.StartedEvent = new AutoResetEvent(false);
+            CompletedProgressStatus status = CompletedProgressStatus.Success;
+            CommandCompletedStatus command = CommandCompletedStatus.Succeeded;
+            ManualResetEvent completed = new ManualResetEvent(false);
+            optimizer.completedEvent += (sender, e) => status = e.Status;
+            optimizer.CommandCompleted += (sender, e) => { command = e.Status; completed.Set(); };
+
+            optimizer.Start();
+            optimizer.CancelCommand();
+            optimizer.StartedEvent.Set();
+
+            Assert.True(completed.WaitOne(10000));
+            Assert.Equal(CompletedProgressStatus.Cancelled, status);
+            Assert.Equal(CommandCompletedStatus.Cancelled, command);
+        }
+
+        [Fact]
         public void StartOptimizeIsStoppedByTheLicenceRefusal()
         {
             VirtualMachineId id = AddMachine("licensed", 1);
@@ -173,5 +196,6 @@ namespace Dravelin.Tests.Server
             string attachment = message.Split('\n')[2].Substring("Attachment: ".Length).Trim();
             Assert.Contains("Virtual Disk Count: 1", File.ReadAllText(Path.Combine(outbox, attachment)));
         }
+
     }
 }

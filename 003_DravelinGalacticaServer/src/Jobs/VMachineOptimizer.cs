@@ -69,6 +69,8 @@ namespace Dravelin.Galactica.Server.Jobs
 
         private System.Timers.Timer statusCheckerTimer;
 
+        private bool statusCheckStopped;
+
         private OptimizationProgress progress = null;
 
         private System.Threading.Mutex cancelMutex = null;
@@ -241,8 +243,12 @@ namespace Dravelin.Galactica.Server.Jobs
             finally
             {
                 // Restarting here keeps the polling alive even when a status call throws. Stopping
-                // the timer in OnDoCommand ends the loop.
-                statusCheckerTimer.Start();
+                // the timer in OnDoCommand ends the loop, also for a tick that runs meanwhile.
+                lock (statusCheckerTimer)
+                {
+                    if (!statusCheckStopped)
+                        statusCheckerTimer.Start();
+                }
 
             }
         }
@@ -256,8 +262,8 @@ namespace Dravelin.Galactica.Server.Jobs
         }
 
         /// <summary>
-        /// A tool error while breaking execution returns early, and the worker is then not
-        /// cancelled.
+        /// A tool error while breaking execution is logged, and the worker is then cancelled all
+        /// the same.
         /// </summary>
         public void Stop()
         {
@@ -269,9 +275,9 @@ namespace Dravelin.Galactica.Server.Jobs
                     {
                         optimizeTool.BreakExecution();
                     }
-                    catch (InvException)
+                    catch (InvException ex)
                     {
-                        return;
+                        Log.Error(ex);
                     }
                 }
             }
@@ -363,8 +369,8 @@ namespace Dravelin.Galactica.Server.Jobs
 
         public void ExecuteCommand(CommandParamsBase commandParams)
         {
-            Worker.RunWorkerAsync(commandParams);
             statusCheckerTimer.Start();
+            Worker.RunWorkerAsync(commandParams);
         }
 
         public void CancelCommand()
@@ -374,7 +380,8 @@ namespace Dravelin.Galactica.Server.Jobs
                 Worker.CancelAsync();
                 // The process holds a named system-wide mutex while a cancel is pending;
                 // OnRunCommandCompleted closes it.
-                cancelMutex = new Mutex(true, "Optimizer_CancelMutex");
+                if (cancelMutex == null)
+                    cancelMutex = new Mutex(true, "Optimizer_CancelMutex");
             }
         }
 
@@ -440,8 +447,17 @@ namespace Dravelin.Galactica.Server.Jobs
                 catch (ObbenoToolException toolEx)
                 {
                     // Both tool failures and checkpoint cancellations, which carry code 4, end
-                    // here. The code is kept as the status and nothing is rethrown.
+                    // here. The code is kept as the status; a cancellation is reported as one, a
+                    // tool failure goes on to the worker's Error.
                     exitCode = toolEx.Code;
+                    if (Worker.CancellationPending)
+                    {
+                        e.Cancel = true;
+                    }
+                    else
+                    {
+                        throw;
+                    }
                 }
                 catch (InvException)
                 {
@@ -467,7 +483,11 @@ namespace Dravelin.Galactica.Server.Jobs
             {
                 // Polling stops before results are collected, so no progress event is raised after
                 // completion.
-                statusCheckerTimer.Stop();
+                lock (statusCheckerTimer)
+                {
+                    statusCheckStopped = true;
+                    statusCheckerTimer.Stop();
+                }
                 #region creating fake reports
                 try
                 {
