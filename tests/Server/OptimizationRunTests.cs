@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using Dravelin.Shared.Utils;
 using Dravelin.Galactica.Server;
@@ -157,6 +158,17 @@ namespace Dravelin.Tests.Server
             Assert.True(completed.WaitOne(10000));
             Assert.Equal(CompletedProgressStatus.Cancelled, status);
             Assert.Equal(CommandCompletedStatus.Cancelled, command);
+        }
+
+        [Fact]
+        public void AToolErrorKeepsItsCodeAcrossRemoting()
+        {
+            BinaryFormatter formatter = new BinaryFormatter();
+            MemoryStream stream = new MemoryStream();
+            formatter.Serialize(stream, new ObbenoToolException((int)CompletedProgressStatus.RLLogonFailure));
+            stream.Position = 0;
+
+            Assert.Equal(101, ((ObbenoToolException)formatter.Deserialize(stream)).Code);
         }
 
         [Fact]

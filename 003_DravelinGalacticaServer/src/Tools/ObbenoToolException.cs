@@ -47,6 +47,12 @@ class ObbenoToolException : InvException {
     /// </summary>
     public ObbenoToolException(SerializationInfo info, StreamingContext context)
         : base(info, context) {
+        code = info.GetInt32("code");
+    }
+
+    public override void GetObjectData(SerializationInfo info, StreamingContext context) {
+        base.GetObjectData(info, context);
+        info.AddValue("code", code);
     }
 
     public int Code {
