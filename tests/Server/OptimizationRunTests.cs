@@ -209,5 +209,17 @@ namespace Dravelin.Tests.Server
             Assert.Contains("Virtual Disk Count: 1", File.ReadAllText(Path.Combine(outbox, attachment)));
         }
 
+        [Fact]
+        public void ANoticeWithoutItsReportIsNotSent()
+        {
+            bool success = true;
+            ManualResetEvent sent = new ManualResetEvent(false);
+            MapiHelper.MessageSent += (sender, args) => { success = args.Success; sent.Set(); };
+
+            MapiHelper.Instance().SendMessage(new SendingInfo("no report", "admin@example.com", "No report", null));
+
+            Assert.True(sent.WaitOne(10000));
+            Assert.False(success);
+        }
     }
 }

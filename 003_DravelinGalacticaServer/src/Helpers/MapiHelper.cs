@@ -129,8 +129,7 @@ namespace Dravelin.Galactica.Server.Helpers
                     e.Error == null ? "none" : e.Error.Message, e.Cancelled.ToString()));
 
                 // A send counts as successful only when no exception reached the worker and it was
-                // not cancelled; MAPI errors caught inside SendMapiMessage are logged and do not
-                // reach here.
+                // not cancelled; MAPI errors are logged inside SendMapiMessage and reach here too.
                 bool success = (e.Error == null) && (!e.Cancelled);
                 messageSent.Invoke(this,
                     new SendCompletedEventArgs(success));
@@ -153,16 +152,21 @@ namespace Dravelin.Galactica.Server.Helpers
                 return;
 
             // The mail is sent only if the report file was written, because it goes out as an
-            // attachment.
+            // attachment; otherwise the send fails.
             if (MakeAttachment(sendingInfo.Statistics))
             {
                 SendMapiMessage(sendingInfo.Address, sendingInfo.MessageToSend, sendingInfo.Subject);
+            }
+            else
+            {
+                throw new IO.IOException("Couldn't write the report " + pathToAttachment);
             }
 		}
 
         //==================================================================================
         private bool MakeAttachment(IOptimizationStatistics statistics)
         {
+            IO.StreamWriter outputStream = null;
             try
             {
                 // Clears the report left by a previous run before writing the new one.
@@ -171,9 +175,8 @@ namespace Dravelin.Galactica.Server.Helpers
                     IO.File.Delete(pathToAttachment);
                 }
 
-                // If a write below throws, Close is skipped and the file stays open, so the later
-                // delete can fail.
-                IO.StreamWriter outputStream = IO.File.CreateText(pathToAttachment);
+                // Closed in the finally below even when a write throws, so later deletes work.
+                outputStream = IO.File.CreateText(pathToAttachment);
 
                 string text = "Optimization started at: " + statistics.OptimizationStartDateTime.ToLongDateString() + "; " + statistics.OptimizationStartDateTime.ToLongTimeString();
                 outputStream.WriteLine(text);
@@ -240,12 +243,16 @@ namespace Dravelin.Galactica.Server.Helpers
                     }
                     outputStream.WriteLine();
                 }
-                outputStream.Close();
             }
             catch (Exception exception)
             {
                 Utils.Log.Error(exception);
                 return false;
+            }
+            finally
+            {
+                if (outputStream != null)
+                    outputStream.Close();
             }
 
             return true;
@@ -290,6 +297,7 @@ namespace Dravelin.Galactica.Server.Helpers
 			catch(MapiException ex)
 			{
                 Utils.Log.Error("Mapi error, " + ex.Message);
+                throw;
 			}
 			finally 
 			{
