@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using Dravelin.Shared.Utils;
 using Dravelin.Galactica.Server;
@@ -8,6 +9,7 @@ using Dravelin.Galactica.Server.Common;
 using Dravelin.Galactica.Server.Common.Net;
 using Dravelin.Galactica.Server.Events;
 using Dravelin.Galactica.Server.Helpers;
+using Dravelin.Galactica.Server.Jobs;
 using Dravelin.Galactica.Server.Licensing;
 using Dravelin.Galactica.Server.Projects;
 using Dravelin.Galactica.Server.Reports;
@@ -145,6 +147,39 @@ namespace Dravelin.Tests.Server
         }
 
         [Fact]
+        public void ARunCancelledBeforeItStartsEndsCancelled()
+        {
+            Job.JobMachineId removed = new Job.JobMachineId();
+            removed.machineId = new VirtualMachineId(Server.CreateProject("Gone").ID, 1);
+            VMachineOptimizer optimizer = new VMachineOptimizer(removed);
+            optimizer.StartedEvent = new AutoResetEvent(false);
+            CompletedProgressStatus status = CompletedProgressStatus.Success;
+            CommandCompletedStatus command = CommandCompletedStatus.Succeeded;
+            ManualResetEvent completed = new ManualResetEvent(false);
+            optimizer.completedEvent += (sender, e) => status = e.Status;
+            optimizer.CommandCompleted += (sender, e) => { command = e.Status; completed.Set(); };
+
+            optimizer.Start();
+            optimizer.CancelCommand();
+            optimizer.StartedEvent.Set();
+
+            Assert.True(completed.WaitOne(10000));
+            Assert.Equal(CompletedProgressStatus.Cancelled, status);
+            Assert.Equal(CommandCompletedStatus.Cancelled, command);
+        }
+
+        [Fact]
+        public void AToolErrorKeepsItsCodeAcrossRemoting()
+        {
+            BinaryFormatter formatter = new BinaryFormatter();
+            MemoryStream stream = new MemoryStream();
+            formatter.Serialize(stream, new ObbenoToolException((int)CompletedProgressStatus.RLLogonFailure));
+            stream.Position = 0;
+
+            Assert.Equal(101, ((ObbenoToolException)formatter.Deserialize(stream)).Code);
+        }
+
+        [Fact]
         public void StartOptimizeIsStoppedByTheLicenceRefusal()
         {
             VirtualMachineId id = AddMachine("licensed", 1);
@@ -180,6 +215,19 @@ namespace Dravelin.Tests.Server
             Assert.Contains("mailed: Success", message);
             string attachment = message.Split('\n')[2].Substring("Attachment: ".Length).Trim();
             Assert.Contains("Virtual Disk Count: 1", File.ReadAllText(Path.Combine(outbox, attachment)));
+        }
+
+        [Fact]
+        public void ANoticeWithoutItsReportIsNotSent()
+        {
+            bool success = true;
+            ManualResetEvent sent = new ManualResetEvent(false);
+            MapiHelper.MessageSent += (sender, args) => { success = args.Success; sent.Set(); };
+
+            MapiHelper.Instance().SendMessage(new SendingInfo("no report", "admin@example.com", "No report", null));
+
+            Assert.True(sent.WaitOne(10000));
+            Assert.False(success);
         }
     }
 }
