@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinListView;
@@ -22,6 +23,8 @@ using Dravelin.Galactica.Server.Tools.Commands;
 using Dravelin.Tests.Shared;
 using ServerProject = Dravelin.Galactica.Server.Projects.Project;
 using ServerMachine = Dravelin.Galactica.Server.Projects.VirtualMachine;
+using NetComputer = Dravelin.Galactica.Client.Objects.Net.Computer;
+using Dravelin.Galactica.Client.Objects.Computer;
 using Xunit;
 
 namespace Dravelin.Tests.Client
@@ -526,8 +529,28 @@ namespace Dravelin.Tests.Client
         [Fact]
         public void AMachineIsAddedByTypingThePathOfItsConfigInTheBrowseWindow()
         {
-            Server.CreateProject("Typed");
             string vmx = MakeVmx("typed", 1);
+            OnBrowser("Typed", (browser, browse, path) =>
+            {
+                path.Text = vmx;
+                Field<InvButton>(browser, "openLocationButton").PerformClick();
+                FormsDriver.PumpUntil(() => path.Enabled);
+                Assert.Equal(vmx, browser.SelectedItem);
+                Field<InvButton>(browser, "addMachineButton").PerformClick();
+
+                IVirtualMachine kept = Assert.Single(Server.GetProjects()[0].Machines);
+                Assert.Equal(vmx, kept.ConfigFilePath);
+                Assert.Equal("typed", kept.Name);
+            });
+        }
+
+        /// <summary>
+        /// The browse window of the projects page, on a new project, with its root nodes loaded;
+        /// closed after the test.
+        /// </summary>
+        private void OnBrowser(string project, Action<NetBrowseForm, BrowserTree, InvTextBox> test)
+        {
+            Server.CreateProject(project);
             bool showTips = Dravelin.Shared.InvApplication.UserSettings.ShowTips;
             Dravelin.Shared.InvApplication.UserSettings.ShowTips = false;
             try
@@ -538,18 +561,10 @@ namespace Dravelin.Tests.Client
                     tree.ActiveNode = tree.Nodes[0];
                     page.StartVirtualMachineSearch();
                     NetBrowseForm browser = Field<NetBrowseForm>("netBrowser");
-                    FormsDriver.PumpUntil(() => Field<BrowserTree>(browser, "browserTree").Nodes.Count > 2);
-                    InvTextBox path = Field<InvTextBox>(browser, "textBoxOpen");
-                    path.Text = vmx;
-                    Field<InvButton>(browser, "openLocationButton").PerformClick();
-                    FormsDriver.PumpUntil(() => path.Enabled);
-                    Assert.Equal(vmx, browser.SelectedItem);
-                    Field<InvButton>(browser, "addMachineButton").PerformClick();
+                    BrowserTree browse = Field<BrowserTree>(browser, "browserTree");
+                    FormsDriver.PumpUntil(() => browse.Nodes.Count > 2);
+                    test(browser, browse, Field<InvTextBox>(browser, "textBoxOpen"));
                     browser.Close();
-
-                    IVirtualMachine kept = Assert.Single(Server.GetProjects()[0].Machines);
-                    Assert.Equal(vmx, kept.ConfigFilePath);
-                    Assert.Equal("typed", kept.Name);
                 });
             }
             finally
@@ -557,5 +572,90 @@ namespace Dravelin.Tests.Client
                 Dravelin.Shared.InvApplication.UserSettings.ShowTips = showTips;
             }
         }
+
+        private static void DoubleClick(BrowserTree browse, UltraTreeNode node)
+        {
+            node.EnsureVisible();
+            typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(browse, new object[] { new MouseEventArgs(MouseButtons.Left, 2, node.Bounds.X + 4, node.Bounds.Y + 4, 0) });
+        }
+
+        [Fact]
+        public void APathOpenedWhileAFolderLoadsIsOpenedOnceThatLoadEnds()
+        {
+            string vmx = MakeVmx("typed", 1);
+            OnBrowser("Browsed", (browser, browse, path) =>
+            {
+                UltraTreeNode documents = browse.Nodes[1];
+                DoubleClick(browse, documents);
+                path.Text = vmx;
+                Field<InvButton>(browser, "openLocationButton").PerformClick();
+                FormsDriver.PumpUntil(() => path.Enabled);
+
+                Assert.Equal(vmx, browser.SelectedItem);
+                Assert.Equal(Directory.GetDirectories(Environment.GetFolderPath(Environment.SpecialFolder.Personal)).Length, documents.Nodes.Count);
+            });
+        }
+
+        [Fact]
+        public void ANetworkPathThroughAShareTheNetworkDoesNotListIsWalkedToItsEnd()
+        {
+            OnBrowser("Browsed", (browser, browse, path) =>
+            {
+                path.Text = @"\\" + Environment.MachineName + @"\hidden$\vm.vmx";
+                // The share's node is added by hand and loaded; here the share cannot be read,
+                // which is shown, and the walk goes on to the machine.
+                FormsDriver.Answer(() => Field<InvButton>(browser, "openLocationButton").PerformClick(), DialogResult.OK);
+                FormsDriver.PumpUntil(() => path.Enabled);
+
+                Assert.Equal("vm.vmx", browse.ActiveNode.Text);
+                Assert.Equal("hidden$", browse.ActiveNode.Parent.Text);
+            });
+        }
+
+        [Fact]
+        public void DoubleClickingAMachineSelectsItAfterItsFolderIsOpenedOrReloaded()
+        {
+            string vmx = MakeVmx("clicked", 1);
+            OnBrowser("Browsed", (browser, browse, path) =>
+            {
+                path.Text = Path.GetDirectoryName(vmx);
+                Field<InvButton>(browser, "openLocationButton").PerformClick();
+                FormsDriver.PumpUntil(() => path.Enabled);
+                UltraTreeNode folder = browse.ActiveNode;
+                UltraTreeNode machine = folder.Nodes[0];
+                DoubleClick(browse, machine);
+                Assert.Equal(vmx, browser.SelectedItem);
+
+                DoubleClick(browse, folder);
+                FormsDriver.PumpUntil(() => folder.Nodes.Count == 1 && folder.Nodes[0] != machine);
+                DoubleClick(browse, folder.Nodes[0]);
+                Assert.Equal(vmx, browser.SelectedItem);
+            });
+        }
+
+        [Fact]
+        public void TheDrivesAreCountedAndListedOnEachPass()
+        {
+            DiskCollection disks = new DiskCollection();
+            Assert.True(disks.Load(false));
+            int listed = disks.Cast<object>().Count();
+            Assert.NotEqual(0, listed);
+            Assert.Equal(listed, disks.Cast<object>().Count());
+            Assert.Equal(listed, disks.Count);
+        }
+
+        [Fact]
+        public void EqualComputersHashAlikeAndADiskWithoutLogicalDisksHoldsNoneToMigrate()
+        {
+            NetComputer computer = new NetComputer(Environment.MachineName);
+            Assert.Contains(new NetComputer(Environment.MachineName), new HashSet<NetComputer> { computer });
+
+            computer.PhysicalDisks = new PhysicalDisksList { new PhysicalDisk() };
+            Assert.Empty(computer.DisksToMigration);
+            Assert.Empty(computer.OsVersionsToMigration);
+            Assert.Empty(computer.DisksWithOs);
+        }
     }
 }
+

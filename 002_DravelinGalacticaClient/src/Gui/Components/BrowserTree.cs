@@ -88,6 +88,11 @@ namespace Dravelin.Galactica.Client.Gui.Components
         /// on to the next path step.
         /// </summary>
         private bool openViaLine = false;
+        /// <summary>
+        /// Set when a typed path is opened while a load runs; that load's completion then starts
+        /// the walk, so its result still goes to its own node.
+        /// </summary>
+        private bool openPending = false;
         #endregion
         internal event EventHandler MachineDoubleClick;
         internal event EventHandler OpenCompleted;
@@ -230,17 +235,16 @@ namespace Dravelin.Galactica.Client.Gui.Components
 
         internal void OpenNodeViaDNS()
         {
+            // If a load is already running, it is not restarted; its completion calls this again.
+            openPending = this.BackgroundWorker.IsBusy;
+            if (openPending)
+                return;
             openViaLine = true;
             // Starts the path walk from a fixed root node: index 2 for local paths or local-only
             // mode, index 3 otherwise. The root list from LocalResourcesHelper must keep this
             // order.
             nodeToRefresh = DNSHelper.Instance().LocalPath || displayLocalComputerOnly ? this.Nodes[2] : this.Nodes[3];
-            // If a load is already running, it is not restarted; its completion continues the walk
-            // because openViaLine is now set.
-            if (!this.BackgroundWorker.IsBusy)
-            {
-                this.BackgroundWorker.RunWorkerAsync(nodeToRefresh.Tag);
-            }
+            this.BackgroundWorker.RunWorkerAsync(nodeToRefresh.Tag);
 
         }
         
@@ -324,7 +328,11 @@ namespace Dravelin.Galactica.Client.Gui.Components
                 InvMessageBox.ShowError(this, e.Error.Message, MainForm.Instance().StandardDialogTitle);
             }
             
-            
+            if (openPending)
+            {
+                OpenNodeViaDNS();
+                return;
+            }
 
             if (openViaLine)
             {
@@ -356,6 +364,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
             {
                 openViaLine = false;
                 SelectNode(nodeToRefresh);
+                nodeToRefresh = null;
                 if (OpenCompleted != null)
                     OpenCompleted(this, new EventArgs());
                 return;
@@ -371,8 +380,9 @@ namespace Dravelin.Galactica.Client.Gui.Components
             //now we didnt find current step
             InsertNodeFromLine(value);
 
+            // An inserted node is loaded like a found one, so the walk goes on under it.
             if (NextNodeIsExist(nodeToRefresh, value))
-                    SelectNode(nodeToRefresh);
+                    BeginRefreshChildNodes(nodeToRefresh);
         }
 		
         #region helpers
@@ -503,11 +513,14 @@ namespace Dravelin.Galactica.Client.Gui.Components
            
             SelectQuery query = new SelectQuery("Win32_ComputerSystem");
             ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
+            ManagementObjectCollection instances = searcher.Get();
             string domainWorkgroup = string.Empty;
-            foreach (ManagementObject instance in searcher.Get())
+            foreach (ManagementObject instance in instances)
             {
                 domainWorkgroup= instance["workgroup"] as string;
             }
+            instances.Dispose();
+            searcher.Dispose();
             if (!string.IsNullOrEmpty(domainWorkgroup))
                 domain = domainWorkgroup;
             
@@ -659,9 +672,9 @@ namespace Dravelin.Galactica.Client.Gui.Components
                     expandAfterRefresh = true;
                     nodeToRefresh.Expanded = true;
                     expandAfterRefresh = false;
-                    if(!openViaLine)
-                    nodeToRefresh = null;
                 }
+                if(!openViaLine)
+                nodeToRefresh = null;
             }
             blockInput = false;
         }
@@ -675,6 +688,8 @@ namespace Dravelin.Galactica.Client.Gui.Components
                 {
                     SelectNode(nodeToRefresh);
                 }
+                openViaLine = false;
+                nodeToRefresh = null;
                 if (OpenCompleted != null)
                     OpenCompleted(this, new EventArgs());
                 return;

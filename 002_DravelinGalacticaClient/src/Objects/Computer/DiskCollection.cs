@@ -9,9 +9,8 @@ using Dravelin.Shared.Utils;
 namespace Dravelin.Galactica.Client.Objects.Computer
 {
 	/// <summary>
-	/// GetEnumerator returns the collection itself, so all enumerations share one position. A
-	/// foreach does not reset it: after one full pass, nothing more is yielded until Reset or Load
-	/// runs.
+	/// GetEnumerator returns an enumerator of its own for each enumeration, so each foreach yields
+	/// every disk.
 	/// </summary>
 	internal class DiskCollection : CollectionBase, IEnumerable, IEnumerator
 	{
@@ -45,7 +44,8 @@ namespace Dravelin.Galactica.Client.Objects.Computer
 		}
 
 		/// <summary>
-		/// Stays null until Load runs, and the indexers and enumeration dereference it.
+		/// The inner list of CollectionBase, so Count sees the disks; stays null until Load runs,
+		/// and the indexers and enumeration dereference it.
 		/// </summary>
 		private ArrayList disks;
 
@@ -92,7 +92,7 @@ namespace Dravelin.Galactica.Client.Objects.Computer
 		public bool Load(bool skipNetworkDrives)
 		{
 			if (this.disks == null)
-				this.disks = new ArrayList();
+				this.disks = this.InnerList;
 
 			Environment.GetLogicalDrives();
 			Directory.GetLogicalDrives();
@@ -141,7 +141,7 @@ namespace Dravelin.Galactica.Client.Objects.Computer
 		private int enumIndex = -1;
 		public IEnumerator GetEnumerator()
 		{
-			return this;
+			return this.disks.GetEnumerator();
 		}
 
 		#endregion

@@ -301,6 +301,9 @@ namespace Dravelin.Galactica.Client.Objects.Net
 				// Disks
 				foreach(PhysicalDisk physicalDisk in physicalDisks)
 				{
+					// A physical disk may have no logical disk list.
+					if (physicalDisk.LogicalDisks == null)
+						continue;
 					foreach (LogicalDisk logicalDisk in physicalDisk.LogicalDisks)
 					{
 						if (logicalDisk.Migrate)
@@ -323,6 +326,8 @@ namespace Dravelin.Galactica.Client.Objects.Net
 				// Disks
 				foreach(PhysicalDisk physicalDisk in physicalDisks)
 				{
+					if (physicalDisk.LogicalDisks == null)
+						continue;
 					foreach (LogicalDisk logicalDisk in physicalDisk.LogicalDisks)
 					{
 						if (logicalDisk.ContainsOsToMigrate)
@@ -362,6 +367,8 @@ namespace Dravelin.Galactica.Client.Objects.Net
 				// Disks
 				foreach(PhysicalDisk physicalDisk in physicalDisks)
 				{
+					if (physicalDisk.LogicalDisks == null)
+						continue;
 					foreach (LogicalDisk logicalDisk in physicalDisk.LogicalDisks)
 					{
 						if (logicalDisk.ContainsOs)
@@ -424,9 +431,8 @@ namespace Dravelin.Galactica.Client.Objects.Net
 
 		public override int GetHashCode()
 		{
-			// The hash comes from the base class and is not derived from the primary IP address
-			// used by Equals.
-			return base.GetHashCode ();
+			// The hash follows the primary IP address used by Equals, so equal computers hash alike.
+			return PrimaryIpAddress != null ? PrimaryIpAddress.GetHashCode() : base.GetHashCode ();
 		}
 
 		#endregion
