@@ -160,6 +160,27 @@ namespace Dravelin.Tests.Client
                 InvApplication.UserSettings.ShowTips = showTips;
             }
         }
+        [Fact]
+        public void AJobsMachinesLeaveOutWhatTheServerNoLongerHas()
+        {
+            IProject project = Server.CreateProject("Lab");
+            IVirtualMachine kept = Server.CreateMachine(project.ID, "kept", MakeVmx("kept", 1));
+            IJob job = Server.CreateJob("Gone", DateTime.Now.AddDays(1));
+            job.AddRepository(new RepositoryId(project.ID, 7));
+            job.AddRepository(new RepositoryId(project.ID + 1, 7));
+            job.AddMachine(new VirtualMachineId(project.ID + 1, kept.ID));
+            job.AddMachine(new VirtualMachineId(project.ID, kept.ID + 1));
+            job.AddMachine(new VirtualMachineId(project.ID, kept.ID));
+            Server.UpdateJob(job);
+
+            OnPage<JobControl>((form, page) =>
+            {
+                JobMachinesView machines = Field<JobMachinesView>(page, "machineListView");
+                Assert.Equal(1, machines.Items.Count);
+                Assert.Equal("kept", machines.Items[0].SubItems[0].Text);
+            });
+        }
+
             [Fact]
         public void RunningAJobNowIsStoppedByTheLicenceRefusal()
         {

@@ -152,8 +152,8 @@ namespace Dravelin.Galactica.Client.Gui.Components
 
 		/// <summary>
 		/// Repositories are added before machines. Duplicate checks are skipped because the lists
-		/// are taken as they are. A project or item missing on the server makes the lookup result
-		/// null here.
+		/// are taken as they are. An entry whose project or item is missing on the server is not
+		/// shown.
 		/// </summary>
 		public void UpdateList()
 		{
@@ -164,7 +164,9 @@ namespace Dravelin.Galactica.Client.Gui.Components
 				foreach (var repoitroyId in repositories)
 				{
 					IProject project = RemotingHelper.Instance().Server.GetProject(repoitroyId.ProjectID);
-					IRepository repository = project.GetRepository(repoitroyId.RepositoryID);
+					IRepository repository = project == null ? null : project.GetRepository(repoitroyId.RepositoryID);
+					if( repository == null )
+						continue;
 
 					AddNode(repoitroyId, project.Name, repository.FolderPath, false);
 				}
@@ -175,7 +177,9 @@ namespace Dravelin.Galactica.Client.Gui.Components
 				foreach( VirtualMachineId machineId in machines )
 				{
 					IProject project = RemotingHelper.Instance().Server.GetProject(machineId.ProjectId);
-					IVirtualMachine machine = project.GetMachine(machineId.MachineId);
+					IVirtualMachine machine = project == null ? null : project.GetMachine(machineId.MachineId);
+					if( machine == null )
+						continue;
 					AddNode(machineId, project.Name, machine.Name, ProfilesTreeManager.GetSystemType(machine.ConfigFilePath), false);
 				}
 			}
