@@ -356,7 +356,9 @@ namespace Dravelin.Galactica.Client.Gui.Dialogs
 				{
 					junkFileView.ActiveItem = null;
 
-					for( int i = 0; i < iCount; ++i )
+					// From the last to the first, so a selection that drops removed items still
+					// holds the ones not yet removed at the lower positions.
+					for( int i = iCount - 1; i >= 0; --i )
 					{
 						// Take the index before removing the item, while it still points at the
 						// matching entry in masks.
