@@ -81,9 +81,10 @@ namespace Dravelin.Galactica.Client.Tools
             if (Worker.IsBusy)
             {
                 Worker.CancelAsync();
-                // Creates an initially owned named mutex while a cancel is pending. It is released
-                // in OnRunCommandCompleted.
-                cancelMutex = new Mutex(true, "Libra_CancelMutex");
+                // Creates an initially owned named mutex while a cancel is pending, once however
+                // often cancel is asked. It is released in OnRunCommandCompleted.
+                if (cancelMutex == null)
+                    cancelMutex = new Mutex(true, "Libra_CancelMutex");
             }
         }
 

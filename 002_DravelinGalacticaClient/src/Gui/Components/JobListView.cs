@@ -239,7 +239,8 @@ namespace Dravelin.Galactica.Client.Gui.Components
 				else if( job.Name != jobItem.Text )
 				{
 					// The job object is renamed before the server call. If UpdateJob fails, the
-					// local name still differs from the server's.
+					// old name is put back on the job and the item.
+					string oldName = job.Name;
 					job.Name = jobItem.Text;
 					try
 					{
@@ -247,6 +248,8 @@ namespace Dravelin.Galactica.Client.Gui.Components
 					}
 					catch( Exception e ) 
 					{
+						job.Name = oldName;
+						jobItem.Value = oldName;
 						MainForm.Instance().HandleStandardException(e);
 					}
 				}

@@ -81,6 +81,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
 			// OptimizationSettings.
 			for(int i = 0; i < OptimizationSettings.OptimizationTypeCount; i++)
 			{
+				localizeGroup.Remove(0, localizeGroup.Length);
 				localizeGroup.AppendFormat("{0}Group", OptimizationSettings.SettingsGroupSections[i]);
 				localizeItem.AppendFormat("{0}Optimizations", OptimizationSettings.SettingsGroupSections[i]);
 

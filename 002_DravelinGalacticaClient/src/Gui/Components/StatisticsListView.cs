@@ -147,6 +147,7 @@ public class StatisticsListView : InvListView {
 		doneReportForm.SetReport(machine, stats);
 		doneReportForm.ShowDetails(stats.VirtualDiskCount > 0);
 		doneReportForm.ShowDialog();
+		doneReportForm.Dispose();
 	}
 
 	bool UpdateContent() {
