@@ -95,6 +95,15 @@ namespace Dravelin.Tests.Client
                 list.CurrentItem.EndEdit(true);
                 Assert.Equal("Nightly", list.CurrentItem.Text);
 
+                // Delete, as the remove button, leaves a running job.
+                GalacticaServer.Instance().RaiseJobStarted(Server.GetJobs()[1]);
+                FormsDriver.PumpUntil(() => list.CurrentItem.JobRunning);
+                Assert.Null(FormsDriver.Answer(() => typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(list, new object[] { new KeyEventArgs(Keys.Delete) }), DialogResult.Yes, false));
+                Assert.Equal(2, Server.GetJobs().Count);
+                GalacticaServer.Instance().RaiseJobCompleted(Server.GetJobs()[1], false);
+                FormsDriver.PumpUntil(() => !list.CurrentItem.JobRunning);
+
                 FormsDriver.Answer(() => Field<InvButton>(page, "removeJobButton").PerformClick(), DialogResult.Yes);
                 Assert.Equal("Job 1", Assert.Single(Server.GetJobs()).Name);
                 Assert.Single(list.Items);

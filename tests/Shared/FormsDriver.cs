@@ -45,9 +45,9 @@ namespace Dravelin.Tests.Shared
 
         /// <summary>
         /// Does the action, answers the message box it opens with the given button and gives back
-        /// the box's message.
+        /// the box's message; unless the box is expected, an action may open none (null then).
         /// </summary>
-        public static string Answer(Action action, DialogResult answer)
+        public static string Answer(Action action, DialogResult answer, bool expected = true)
         {
             string message = null;
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
@@ -68,7 +68,8 @@ namespace Dravelin.Tests.Shared
             try
             {
                 action();
-                PumpUntil(() => message != null);
+                if (expected)
+                    PumpUntil(() => message != null);
             }
             finally
             {

@@ -639,7 +639,8 @@ namespace Dravelin.Galactica.Client.Gui
 
         private void OnJobKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Delete)
+            // As the remove button and menu, Delete removes no running job.
+            if (e.KeyCode == Keys.Delete && removeJobButton.Enabled)
             {
                 RunRemovingJob();
             }
@@ -1034,9 +1035,10 @@ namespace Dravelin.Galactica.Client.Gui
                 }
                 if (InvMessageBox.ShowQuestion(this, builder.ToString(), MainForm.Instance().StandardDialogTitle) == DialogResult.Yes)
                 {
-                    foreach (UltraListViewItem item in machineListView.SelectedItems)
+                    // From the last selected item down, as each removal also leaves the selection.
+                    for (int i = machineListView.SelectedItems.Count - 1; i >= 0; i--)
                     {
-                        machineListView.Items.Remove(item);
+                        machineListView.Items.Remove(machineListView.SelectedItems[i]);
                     }
 
                     if (machineListView.Items.Count == 0)
@@ -1114,6 +1116,7 @@ namespace Dravelin.Galactica.Client.Gui
                             {
                                 form.Close();
                             }
+                            form.Dispose();
                         }
                         // When the server became unreachable during the run, no report is loaded
                         // and the VM settings are not refreshed.
@@ -1132,6 +1135,7 @@ namespace Dravelin.Galactica.Client.Gui
                             if (reportForm.MachineCount > 0)
                             {
                                 reportForm.ShowDialog();
+                                reportForm.Dispose();
                             }
                             else
                             {
