@@ -240,6 +240,8 @@ namespace Dravelin.Tests.Client
                 server.Start();
                 Assert.Equal(DialogResult.OK, progress.ShowDialog());
                 server.Dispose();
+                // The server check ends with the window.
+                Assert.False(Field<System.Timers.Timer>(progress, "timer").Enabled);
                 Assert.Equal(new[] { "0%", "50%", "100%" }, shown.Distinct());
 
                 GroupOptimizationReportForm report = new GroupOptimizationReportForm();

@@ -429,6 +429,8 @@ namespace Dravelin.Tests.Client
                 Assert.Equal(2, bar);
                 Assert.EndsWith("two-0.vmdk", stage);
                 Assert.Equal(CompletedProgressStatus.Success, progress.ResultStatus);
+                // The availability ping ends with the window.
+                Assert.False(Field<System.Timers.Timer>(progress, "timer").Enabled);
 
                 // As the page goes on after the window: the run's report.
                 IOptimizationStatistics statistics = Server.GetLastSessionOptimizationStatistics(id);
@@ -442,6 +444,23 @@ namespace Dravelin.Tests.Client
                     form.Close();
                 });
                 Assert.Equal(2, disks);
+            });
+        }
+
+        [Fact]
+        public void AProgressWindowOfARunThatEndedBeforeItShowedClosesWithoutAsking()
+        {
+            IJob job = Server.CreateJob("Ended", DateTime.Now.AddDays(1));
+
+            FormsDriver.Run(() =>
+            {
+                ShowMainForm();
+                ProgressForm progress = new ProgressForm(job, 1);
+                progress.Initialize();
+                GalacticaServer.Instance().RaiseJobCompleted(job, false);
+                FormsDriver.PumpUntil(() => Field<bool>(progress, "operationFinished"));
+                Assert.Null(FormsDriver.Answer(() => progress.ShowDialog(), DialogResult.Yes, false));
+                Assert.Equal(DialogResult.OK, progress.DialogResult);
             });
         }
 

@@ -286,6 +286,11 @@ namespace Dravelin.Galactica.Client.Gui
 
         protected override void OnClosed(EventArgs e)
         {
+            // The server check ends with the dialog.
+            if (timer != null)
+            {
+                timer.Dispose();
+            }
             try
             {
                 // When the server has stopped answering, unsubscribing would call the server
@@ -320,8 +325,8 @@ namespace Dravelin.Galactica.Client.Gui
 
             if (timer == null)
             {
-                // Server check every 3 seconds; AutoReset is off and the tick restarts it only
-                // after a successful call, so checks never overlap.
+                // Server check every 3 seconds until OnClosed disposes it; AutoReset is off and the
+                // tick restarts it only after a successful call, so checks never overlap.
                 timer = new System.Timers.Timer(3000);
                 timer.Elapsed += new ElapsedEventHandler(OnTimer);
                 timer.AutoReset = false;

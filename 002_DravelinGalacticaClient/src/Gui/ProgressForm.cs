@@ -144,6 +144,11 @@ namespace Dravelin.Galactica.Client.Gui
 
 		protected override void OnClosed(EventArgs e)
 		{
+			// The availability ping ends with the form.
+			if (timer != null)
+			{
+				timer.Dispose();
+			}
 			try
 			{
 				// Skipped after a failed ping, because further remote calls would only fail again.
@@ -169,6 +174,7 @@ namespace Dravelin.Galactica.Client.Gui
 			// The job ended before the form became visible, so close now.
 			if (operationFinished)
 			{
+				closingRequestNeeded = false;
 				this.DialogResult = DialogResult.OK;
 				this.Close();
 			}
@@ -178,8 +184,8 @@ namespace Dravelin.Galactica.Client.Gui
 				{
 					timer = new System.Timers.Timer(3000);
 					timer.Elapsed+=new ElapsedEventHandler(OnTimer);
-					// One-shot timer that OnTimer restarts only after a ping returns. Pings never
-					// overlap and run about 3 s apart.
+					// One-shot timer that OnTimer restarts only after a ping returns, until OnClosed
+					// disposes it. Pings never overlap and run about 3 s apart.
 					timer.AutoReset = false;
 				}
 				timer.Start();
