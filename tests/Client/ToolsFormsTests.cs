@@ -125,12 +125,23 @@ namespace Dravelin.Tests.Client
 
                     FormsDriver.Find<ProfilesTreeView>(form).Nodes[0].CheckedState = CheckState.Checked;
                     FormsDriver.Find<InvRadioGroup>(form, "radioGroupTypeOfReportFile").CheckedIndex = 1;
-                    SaveAs(() => generate.PerformClick(), file, 1);
+                    // A start entered and unchecked again bounds nothing; the end alone does.
+                    FormsDriver.Find<InvCheckBox>(form, "checkBoxStart").Checked = true;
+                    FormsDriver.Find<InvDateBox>(form, "dateBoxStart").DateTime = DateTime.Today.AddDays(1);
+                    FormsDriver.Find<InvCheckBox>(form, "checkBoxStart").Checked = false;
+                    FormsDriver.Find<InvCheckBox>(form, "checkBoxEnd").Checked = true;
+                    FormsDriver.Find<InvDateBox>(form, "dateBoxEnd").DateTime = DateTime.Today.AddDays(1);
+                    Assert.Null(FormsDriver.Answer(() => SaveAs(() => generate.PerformClick(), file, 1), DialogResult.OK, false));
 
                     string html = ReadWhenWritten(file);
                     Assert.Contains("<h2>alpha</h2>", html);
                     Assert.Contains("<h2>beta</h2>", html);
                     Assert.Equal(2, html.Split(new[] { "<h3>" }, StringSplitOptions.None).Length - 1);
+
+                    // A save that fails is shown to the user.
+                    Directory.CreateDirectory(Path.Combine(Folder, "failed.html.xml"));
+                    string error = FormsDriver.Answer(() => SaveAs(() => generate.PerformClick(), Path.Combine(Folder, "failed.html"), 1), DialogResult.OK);
+                    Assert.Contains("failed.html.xml", error);
                 }
             });
         }

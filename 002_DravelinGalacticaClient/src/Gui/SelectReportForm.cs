@@ -155,13 +155,12 @@ namespace Dravelin.Galactica.Client.Gui
 			// checked boxes. An unchecked box leaves its field at its previous value.
 			CheckDateTimeSelected();
 			TimeRequest time;
-			// Start only gives an open-ended range. When End is checked, dateTimeFrom is passed
-			// even if Start is unchecked. In that case it still holds DateTime.MinValue, or the
-			// last start the user entered before unchecking.
+			// Start only gives an open-ended range. When End is checked and Start is not, the
+			// range has no lower bound, whatever start the user entered before unchecking.
 			if (checkBoxStart.Checked && !checkBoxEnd.Checked)
 				time = new TimeRequest(dateTimeFrom);
 			else if (checkBoxEnd.Checked)
-				time = new TimeRequest(dateTimeFrom, dateTimeTo);
+				time = new TimeRequest(checkBoxStart.Checked ? dateTimeFrom : DateTime.MinValue, dateTimeTo);
 			else
 				time = new TimeRequest();
 
@@ -189,9 +188,9 @@ namespace Dravelin.Galactica.Client.Gui
 		{
 			if (e.Error != null)
 			{
-				// Rethrowing here surfaces the helper's error on whichever thread raised the
-				// event; nothing in this form catches it.
-				throw e.Error;
+				// The failed request or save is shown to the user; there is nothing further to do.
+				MainForm.Instance().HandleStandardException(e.Error);
+				return;
 			}
 
 			// The helper raises this event twice per report: first when the request finishes,
@@ -345,6 +344,7 @@ namespace Dravelin.Galactica.Client.Gui
 						Translator.GetString(this.GetType(), "EmptyReport"), MainForm.Instance().StandardDialogTitle);
 				}
 			}
+			dialog.Dispose();
 		}
 
 		private void OnAfterCheck(object sender, NodeEventArgs e)
