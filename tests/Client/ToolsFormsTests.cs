@@ -172,6 +172,9 @@ namespace Dravelin.Tests.Client
             FormsDriver.Run(() =>
             {
                 MainForm.Instance();
+                // No service account saved yet (the user's settings outlive each run).
+                UserSettings.Current.AccountName = string.Empty;
+                UserSettings.Current.Save();
                 using (PreferencesForm form = new PreferencesForm())
                 {
                     form.Initialize();
@@ -185,6 +188,10 @@ namespace Dravelin.Tests.Client
                     FormsDriver.Find<TextBox>(form, "textBoxFailedSubject").Text = "Run failed";
                     FormsDriver.Find<TextBox>(form, "textBoxAccountName").Text = "builder";
                     FormsDriver.Find<TextBox>(form, "textBoxPassword").Text = "secret";
+                    FormsDriver.Find<TextBox>(form, "textBoxConfirmPassword").Text = "secreT";
+                    form.DialogResult = DialogResult.OK;
+                    Assert.Equal(Translator.GetString(typeof(PreferencesForm), "CheckPassword"), FormsDriver.Answer(() => form.Close(), DialogResult.OK));
+                    // The account change the first OK saved is still made, once the passwords match.
                     FormsDriver.Find<TextBox>(form, "textBoxConfirmPassword").Text = "secret";
                     form.DialogResult = DialogResult.OK;
                     Assert.Equal(ClientString("Credentials_ErrorAccount"), FormsDriver.Answer(() => form.Close(), DialogResult.OK));

@@ -18,6 +18,11 @@ namespace Dravelin.Galactica.Client.Gui
 	    /// saving in OnClosing.
 	    /// </summary>
 	    private bool enableMapi;
+	    /// <summary>
+	    /// Kept between OK presses: an OK that the password or account check cancels has already
+	    /// saved the new account name, so the next OK must still change the service account.
+	    /// </summary>
+	    private bool accountChanges;
 	    
         public PreferencesForm()
         {
@@ -144,12 +149,12 @@ namespace Dravelin.Galactica.Client.Gui
                     }
                 }
                 
-                //check password and account
-                bool accountChanges = CheckChanges();
-
                 // Without current settings, nothing is saved or sent, and the dialog closes.
                 if (UserSettings.Current != null)
                 {
+                    //check password and account
+                    accountChanges = accountChanges || CheckChanges();
+
                     UserSettings.Current.FailedNotifications = checkBoxFailedNotification.Checked;
                     UserSettings.Current.SuccessNotifications = checkBoxSuccesNotification.Checked;
                     UserSettings.Current.EMailTo = textBoxEmailToSend.Text;
