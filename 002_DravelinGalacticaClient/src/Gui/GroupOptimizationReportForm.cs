@@ -319,6 +319,8 @@ namespace Dravelin.Galactica.Client.Gui
                     this.machineListView.EndUpdate();
                 }
 
+                // Saving is offered only when at least one machine returned statistics.
+                this.saveButton.Enabled = (statisticsFound > 0);
                 this.saver = new StatisticsSaver(reports);
                 this.saver.SavingCompleted += new StatisticsSaver.SavingCompletedEventHandler(OnSavingCompleted);
 

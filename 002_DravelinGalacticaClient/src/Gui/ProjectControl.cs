@@ -982,8 +982,8 @@ namespace Dravelin.Galactica.Client.Gui
             {
                 path = data[i];
 
-                // Accept only virtual machine file
-                if (!File.Exists(path) && !Directory.Exists(path)) return;
+                // Accept only virtual machine file; any other path is skipped
+                if (!File.Exists(path) && !Directory.Exists(path)) continue;
                 string fileExt = Path.GetExtension(path);
                 // Only .vmc and .vmx files are added as machines, and any existing folder becomes
                 // a repository. The comparison is case sensitive.
@@ -992,14 +992,14 @@ namespace Dravelin.Galactica.Client.Gui
                     if (File.Exists(path))
                         AddMachineViaDrop(e, path);
                     else
-                        return;
+                        continue;
                 }
                 else
                     if (Directory.Exists(path))
                     {
                         AddRepositoryViaDrop(e, path);
                     }
-                    else return;
+                    else continue;
             }
         }
 
@@ -1837,6 +1837,7 @@ namespace Dravelin.Galactica.Client.Gui
                         // close the form
                         if (form.Visible)
                             form.Close();
+                        form.Dispose();
                     }
                     // When the progress form lost the server no report is shown.
                     if (!form.ServerAvailable)
@@ -1863,6 +1864,7 @@ namespace Dravelin.Galactica.Client.Gui
                             InvMessageBox.ShowWarning(this, Translator.GetString(GetType(), "EmptyRepository"),
                                                       MainForm.Instance().StandardDialogTitle);
                         }
+                        groupForm.Dispose();
                         // Repository runs return here, so the node update and list reload below
                         // apply to single machines only.
                         return;
@@ -1881,6 +1883,7 @@ namespace Dravelin.Galactica.Client.Gui
                             doneForm.Initialize();
                             doneForm.SetReport(id, optimizationStatistics);
                             doneForm.ShowDialog();
+                            doneForm.Dispose();
                         }
                         else
                             if (optimizationStatistics != null)

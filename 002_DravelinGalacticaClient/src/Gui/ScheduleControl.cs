@@ -241,10 +241,11 @@ namespace Dravelin.Galactica.Client.Gui {
         DateTime date = CurrentDay();
         if (slot != null) {
           // The slot's own date part is not used. Its time of day is combined with the day chosen
-          // in the calendar, so the new range always falls on the day being shown.
+          // in the calendar, so the new range always falls on the day being shown; the last slot
+          // ends at the next midnight.
           scheduleDayView.SelectedTimeSlotRange.SetRange(
             new DateTime(date.Year, date.Month, date.Day, slot.StartTime.Hour, slot.StartTime.Minute, slot.StartTime.Second),
-            new DateTime(date.Year, date.Month, date.Day, slot.EndTime.Hour, slot.EndTime.Minute, slot.EndTime.Second));
+            date.Date.Add(slot.EndTime - slot.StartTime.Date));
         }
       }
     }
@@ -359,6 +360,7 @@ namespace Dravelin.Galactica.Client.Gui {
                 if (formProgress.Visible) {
                   formProgress.Close();
                 }
+                formProgress.Dispose();
               }
               // ServerAvailable is read only after the progress dialog has closed. The report is
               // loaded only when the server was reachable.
@@ -376,6 +378,7 @@ namespace Dravelin.Galactica.Client.Gui {
                     InvMessageBox.ShowWarning(this, Translator.GetString(this.GetType(), "NoMachines"), MainForm.Instance().StandardDialogTitle);
                   }
                 }
+                formGroupReport.Dispose();
               }
             } catch (GalacticaActivationException ex) {
               // The activation and license error codes pick translated message keys such as

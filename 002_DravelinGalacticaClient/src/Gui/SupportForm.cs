@@ -54,6 +54,8 @@ namespace Dravelin.Galactica.Client.Gui
 			{
 				if( components != null )
 					components.Dispose();
+				if( hyperFont != null )
+					hyperFont.Dispose();
 			}
 			base.Dispose( disposing );
 		}
