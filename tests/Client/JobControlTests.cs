@@ -169,6 +169,7 @@ namespace Dravelin.Tests.Client
                 InvApplication.UserSettings.ShowTips = showTips;
             }
         }
+
         [Fact]
         public void AJobsMachinesLeaveOutWhatTheServerNoLongerHas()
         {
