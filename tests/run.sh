@@ -1,7 +1,9 @@
 #!/usr/bin/env bash
 # Builds the solution and runs the xunit tests under mono (in a virtual X display for the forms),
 # each test method in a process of its own, since the client and server keep process-wide
-# singletons. Arguments, if any, are handed to one runner process instead (e.g. -class NAME).
+# singletons, and with no app domain of the runner's, whose unloading waits for the threads that
+# play the message boxes' sounds. Arguments, if any, are handed to one runner process instead
+# (e.g. -class NAME).
 # Ends with the line "N passed, N failed"; exits non-zero when the build or a test fails.
 set -u
 cd "$(dirname "$0")/.."
@@ -16,7 +18,7 @@ fi
 mkdir -p tests/xml
 # The runner's report is shown only when a test fails.
 run() {
-  timeout 300 mono --debug "$runner" tests/bin/Debug/net48/Dravelin.Tests.dll -noshadow -nologo -xml "tests/xml/$1.xml" "${@:2}" \
+  timeout 300 mono --debug "$runner" tests/bin/Debug/net48/Dravelin.Tests.dll -noshadow -nologo -appdomains denied -xml "tests/xml/$1.xml" "${@:2}" \
     > "tests/xml/$1.out" 2>> tests/stderr.txt || { rc=1; cat "tests/xml/$1.out"; }
 }
 rc=0
