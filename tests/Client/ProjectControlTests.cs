@@ -677,4 +677,3 @@ namespace Dravelin.Tests.Client
         }
     }
 }
-
