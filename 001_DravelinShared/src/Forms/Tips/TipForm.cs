@@ -105,8 +105,7 @@ namespace Dravelin.Shared.Forms.Tips
 			{
 				// The description is used as a format string with {0} as the extra text. Literal
 				// braces in the translated text must be doubled, or string.Format throws.
-				string tmp = string.Format(richTextDescription.Text, additionalDescription);
-				richTextDescription.Text = tmp;
+				richTextDescription.Text = string.Format(richTextDescription.Text, additionalDescription);
 			}
 			
 			checkShowAgain.Text = Translator.GetString(GetType(), "checkShowAgain");
