@@ -210,7 +210,7 @@ namespace Dravelin.Shared.Forms.Wizard
             if (Wizard != null)
             {
                 // The last step shows "Finish" without the trailing " >".
-                string buttonName = StepsManager.LastStep ? "Finish" : "Next"; ;
+                string buttonName = StepsManager.LastStep ? "Finish" : "Next";
                 buttonNext.Text = StepsManager.LastStep ? CommonStrings.GetButtonName(buttonName) : string.Format("{0} >", CommonStrings.GetButtonName(buttonName));
                 ToolTipManager.SetToolTip(buttonNext, new InvToolTipInfo(CommonStrings.GetToolTipText(typeof(WizardForm), buttonName)));
             }
