@@ -94,7 +94,7 @@ namespace Dravelin.Shared.Forms.Filters {
 				// and lies under the button.
 				DrawCellBackground(drawParams);
 
-				InvButtonState state = InvButtonStateResolver.Resolve((EditButtonUIElement)drawParams.Element);
+				InvButtonState state = InvButtonStateResolver.Resolve(drawParams.Element);
 
 				InvButtonRenderer.DrawBackground(drawParams.Graphics, drawParams.Element.Rect, state);
 				InvButtonRenderer.DrawDots(drawParams.Graphics, drawParams.Element.Rect, state);
