@@ -52,7 +52,7 @@ namespace Dravelin.Galactica.Server.Jobs
         /// Becomes the completion status if the tool never returns a code, for example when
         /// initialization stopped early and no run took place.
         /// </summary>
-        private int exitCode = 5;
+        private int exitCode = (int)CompletedProgressStatus.Terminated;
 
         private Dravelin.Galactica.Server.Tools.Commands.OptimizeParams commandParams =
             new Dravelin.Galactica.Server.Tools.Commands.OptimizeParams();
@@ -586,7 +586,7 @@ namespace Dravelin.Galactica.Server.Jobs
         {
             if (worker.CancellationPending)
             {
-                throw new ObbenoToolException(4);
+                throw new ObbenoToolException((int)CompletedProgressStatus.Cancelled);
             }
         }
 
