@@ -14,7 +14,7 @@ namespace Dravelin.Galactica.Server.Tools.Protocol
 			/// <summary>
 			/// The default is WaitIfServerOffline, which has the value 1.
 			/// </summary>
-			DefaultProtocolOptions = (1),
+			DefaultProtocolOptions = WaitIfServerOffline,
 			// the licence service is reached over UDP, as client or server side
 			InvpUdpClientOrServerSide = 4,
 		}
