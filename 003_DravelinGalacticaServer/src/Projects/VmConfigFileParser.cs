@@ -100,10 +100,10 @@ namespace Dravelin.Galactica.Server.Projects
                                 // Create full path to the virtual disk
                                 string diskPath = sbVmDisk.ToString();
 
-                                bool flag = System.IO.File.Exists(diskPath);
+                                bool diskExists = System.IO.File.Exists(diskPath);
 
                                 // Check virtual disk path
-                                if (!flag)
+                                if (!diskExists)
                                 {
                                     Log.WarnFormat("Couldn't locate the virtual disk {0}", diskPath);
 
@@ -111,13 +111,13 @@ namespace Dravelin.Galactica.Server.Projects
                                     // inside the config file's directory, e.g. D:\old\disk.vmdk
                                     // becomes <configDir>\disk.vmdk.
                                     diskPath = System.IO.Path.Combine(configDirectory, System.IO.Path.GetFileName(diskPath));
-                                    flag = System.IO.File.Exists(diskPath);
+                                    diskExists = System.IO.File.Exists(diskPath);
                                 }
 
-                                if (flag)
+                                if (diskExists)
                                 {
                                     // Check whether the virtual disk has been already located
-                                    bool test = true;
+                                    bool newDisk = true;
 
                                     // The comparison is ordinal and case-sensitive, so paths
                                     // differing only in letter case are kept as separate disks.
@@ -125,12 +125,12 @@ namespace Dravelin.Galactica.Server.Projects
                                     {
                                         if (path.Equals(diskPath))
                                         {
-                                            test = false;
+                                            newDisk = false;
                                             break;
                                         }
                                     }
 
-                                    if (test)
+                                    if (newDisk)
                                     {
                                         // Remember a virtual disk path
                                         diskPaths.Add(diskPath);
