@@ -191,11 +191,11 @@ namespace Dravelin.Galactica.Server.Reports
                             result = (CompletedProgressStatus)int.Parse(reader.GetAttribute(ResultAttributeName));
                             try
                             {
-                                string jobsMask = reader.GetAttribute(JobIdAttributeName);
+                                string jobIdValue = reader.GetAttribute(JobIdAttributeName);
                                 // A missing job attribute or one that is not a number yields -1
                                 // instead of failing the load, so files without a job id still
                                 // load.
-                                jobId = jobsMask != null ? Convert.ToInt32(jobsMask) : -1;
+                                jobId = jobIdValue != null ? Convert.ToInt32(jobIdValue) : -1;
                             }
                             catch (Exception)
                             {
@@ -253,23 +253,23 @@ namespace Dravelin.Galactica.Server.Reports
                             {
                                 // A volume with an empty letter is never added. The nested OS
                                 // elements are still read, with volumeInfo left null.
-                                string volumeMask = reader.GetAttribute(LetterAttributeName).ToString();
+                                string letter = reader.GetAttribute(LetterAttributeName);
                                 bool bVolumeInfoFound = true;
 								
-                                if (volumeMask.Length > 0)
+                                if (letter.Length > 0)
                                 {
-                                    volumeInfo = FindVolumeInfo(diskInfo, volumeMask[0]);
+                                    volumeInfo = FindVolumeInfo(diskInfo, letter[0]);
                                     if (volumeInfo == null)
                                     {
                                         volumeInfo = new VolumeInfo();
-                                        volumeInfo.Letter = volumeMask[0];
+                                        volumeInfo.Letter = letter[0];
                                         bVolumeInfoFound = false;
                                     }
                                 }
 
                                 if (reader.IsEmptyElement)
                                 {
-                                    if (!bVolumeInfoFound && volumeMask.Length > 0)
+                                    if (!bVolumeInfoFound && letter.Length > 0)
                                     {
                                         diskInfo.Volumes.Add(volumeInfo);
                                     }
@@ -291,8 +291,8 @@ namespace Dravelin.Galactica.Server.Reports
                             }
                             else
                             {
-                                string volumeMask = reader.GetAttribute(VolumeAttributeName);
-                                volumeLetter = volumeMask.Length > 0 ? (char)(volumeMask.ToCharArray().GetValue(0)) : ' ';
+                                string volume = reader.GetAttribute(VolumeAttributeName);
+                                volumeLetter = volume.Length > 0 ? volume[0] : ' ';
                             }
                             bool bOsInfoFound = true;
                             osInfo = FindOsInfo(diskInfo, type, volumeLetter);
