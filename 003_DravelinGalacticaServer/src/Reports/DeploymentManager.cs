@@ -24,9 +24,9 @@ namespace Dravelin.Galactica.Server.Reports
     /// <param name="sessionId">Optimization session id.</param>
     public static bool GetOptimizationResult(Computer sourceServer, VirtualMachineId machineId, string sessionId) {
       // 'sourceSever' argument never used.
-      StringBuilder dllDirectory = new StringBuilder(260);
-      Tools.Protocol.ObbenoProtocol.GetLogFolderPath(dllDirectory, dllDirectory.Capacity);
-      string logDirectory = dllDirectory.ToString();
+      StringBuilder logFolder = new StringBuilder(260);
+      Tools.Protocol.ObbenoProtocol.GetLogFolderPath(logFolder, logFolder.Capacity);
+      string logDirectory = logFolder.ToString();
       if (!Directory.Exists(logDirectory)) {
         throw new InvException(String.Format("Log directory {0} does not found.", logDirectory));
       }
