@@ -82,8 +82,8 @@ namespace Dravelin.Galactica.Server.Helpers
         private bool ImpersonateLoggedOnUser(IntPtr logonToken)
         {
             string userName = Security.WindowsIdentity.GetCurrent().Name;
-            Security.WindowsIdentity nwId = new Security.WindowsIdentity(logonToken);
-            nwId.Impersonate();
+            Security.WindowsIdentity identity = new Security.WindowsIdentity(logonToken);
+            identity.Impersonate();
             string result = Security.WindowsIdentity.GetCurrent().Name;
             // If result of impersonation will be different from UserName, then return true
             return userName != result;
@@ -187,7 +187,7 @@ namespace Dravelin.Galactica.Server.Helpers
                 text = "Optimization Result: " + statistics.OptimizationResult;
                 outputStream.WriteLine(text);
 
-                long totalSize = 0;
+                long resultSize = 0;
 
                 text = "Virtual Disk Count: " + statistics.VirtualDiskCount;
                 outputStream.WriteLine(text);
@@ -202,10 +202,8 @@ namespace Dravelin.Galactica.Server.Helpers
                     text = Math.Round(statistics.VirtualDiskInitialSize(v) / 1024.0, 1).ToString();
                     outputStream.WriteLine("Virtual disk initial size: " + text);
 
-                    // totalSize holds only the current disk's result size; it is overwritten on
-                    // every pass and never summed.
-                    totalSize = statistics.VirtualDiskResultSize(v);
-                    double megaBytes = (totalSize / 1024.0);
+                    resultSize = statistics.VirtualDiskResultSize(v);
+                    double megaBytes = (resultSize / 1024.0);
                     text = Math.Round(megaBytes, 1).ToString();
                     outputStream.WriteLine("Virtual disk result size: " + text);
 
@@ -383,7 +381,7 @@ namespace Dravelin.Galactica.Server.Helpers
             }
             catch (MapiException e)
             {
-                Utils.Log.Warn(e.Message.ToString());
+                Utils.Log.Warn(e.Message);
                 return false;
             }
             return true;
