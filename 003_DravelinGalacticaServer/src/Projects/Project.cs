@@ -488,9 +488,9 @@ namespace Dravelin.Galactica.Server.Projects
         internal void AddMachine(IVirtualMachine machine)
         {
             // Uniqueness is by config file path and not by id.
-            foreach(IVirtualMachine mv in machines)
+            foreach(IVirtualMachine existing in machines)
             {
-                if (mv.ConfigFilePath == machine.ConfigFilePath)
+                if (existing.ConfigFilePath == machine.ConfigFilePath)
                 {
                     Log.ErrorFormat("A virtual machine with the same config file {0} already exists in this project", machine.ConfigFilePath);
                     throw new GalacticaFunctionalException(FunctionalErrorCode.ProjectContainsVmWithSuchId);
