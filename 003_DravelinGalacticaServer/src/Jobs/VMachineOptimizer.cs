@@ -13,7 +13,7 @@ namespace Dravelin.Galactica.Server.Jobs
     using Dravelin.Shared.Utils;
 
     using ProgressChangedEventArgs = System.ComponentModel.ProgressChangedEventArgs;
-    using InvIO = System.IO;
+    using IO = System.IO;
 
     using Dravelin.Galactica.Server.Common.Net;
     using Dravelin.Shared;
@@ -139,7 +139,7 @@ namespace Dravelin.Galactica.Server.Jobs
             {
                 // A remote server cannot see this host's path, so only the file name is passed;
                 // the settings file also goes along as an additional file.
-                builder.AppendParam("opt", InvIO.Path.GetFileName(project.OptimizationSettingsFilePath));
+                builder.AppendParam("opt", IO.Path.GetFileName(project.OptimizationSettingsFilePath));
             }
 
             commandParams.AddCommandParam(builder.ToString());
