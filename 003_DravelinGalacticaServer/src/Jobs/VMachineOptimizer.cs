@@ -13,7 +13,7 @@ namespace Dravelin.Galactica.Server.Jobs
     using Dravelin.Shared.Utils;
 
     using ProgressChangedEventArgs = System.ComponentModel.ProgressChangedEventArgs;
-    using InvIO = System.IO;
+    using IO = System.IO;
 
     using Dravelin.Galactica.Server.Common.Net;
     using Dravelin.Shared;
@@ -52,7 +52,7 @@ namespace Dravelin.Galactica.Server.Jobs
         /// Becomes the completion status if the tool never returns a code, for example when
         /// initialization stopped early and no run took place.
         /// </summary>
-        private int exitCode = 5;
+        private int exitCode = (int)CompletedProgressStatus.Terminated;
 
         private Dravelin.Galactica.Server.Tools.Commands.OptimizeParams commandParams =
             new Dravelin.Galactica.Server.Tools.Commands.OptimizeParams();
@@ -139,7 +139,7 @@ namespace Dravelin.Galactica.Server.Jobs
             {
                 // A remote server cannot see this host's path, so only the file name is passed;
                 // the settings file also goes along as an additional file.
-                builder.AppendParam("opt", InvIO.Path.GetFileName(project.OptimizationSettingsFilePath));
+                builder.AppendParam("opt", IO.Path.GetFileName(project.OptimizationSettingsFilePath));
             }
 
             commandParams.AddCommandParam(builder.ToString());
@@ -586,7 +586,7 @@ namespace Dravelin.Galactica.Server.Jobs
         {
             if (worker.CancellationPending)
             {
-                throw new ObbenoToolException(4);
+                throw new ObbenoToolException((int)CompletedProgressStatus.Cancelled);
             }
         }
 
