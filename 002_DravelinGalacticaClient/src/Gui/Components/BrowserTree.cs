@@ -14,7 +14,6 @@ using Dravelin.Galactica.Client.Utils;
 using Dravelin.Galactica.Client.Objects;
 using Dravelin.Galactica.Client.Objects.Net;
 using Dravelin.Galactica.Client.Objects.TaskManagement;
-using Dravelin.Galactica.Client.Client.Helpers;
 using Dravelin.Galactica.Client.Objects.Computer;
 using Dravelin.Galactica.Client.Helpers;
 using Dravelin.Shared.Utils;
@@ -274,19 +273,19 @@ namespace Dravelin.Galactica.Client.Gui.Components
                 }
                 if (main.Tag == "Network")
                 {
-                    e.Result = Dravelin.Galactica.Client.Client.Helpers.NetResourcesHelper.GetDomains();
+                    e.Result = NetResourcesHelper.GetDomains();
                     return;
                 }
             }
 
             if (e.Argument is Domain)
             {
-                e.Result = Dravelin.Galactica.Client.Client.Helpers.NetResourcesHelper.GetComputers(e.Argument as Domain);
+                e.Result = NetResourcesHelper.GetComputers(e.Argument as Domain);
                 return;
             }
             if (e.Argument is Computer)
             {
-                e.Result = Dravelin.Galactica.Client.Client.Helpers.NetResourcesHelper.GetSharedFolders(e.Argument as Computer);
+                e.Result = NetResourcesHelper.GetSharedFolders(e.Argument as Computer);
                 return;
             }
             if (e.Argument is SharedFolder)        

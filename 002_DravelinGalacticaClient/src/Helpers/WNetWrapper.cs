@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using Dravelin.Shared;
 
 
-namespace Dravelin.Galactica.Client.Client.Helpers
+namespace Dravelin.Galactica.Client.Helpers
 {
     /// <summary>
     /// WNet wrapper

@@ -8,7 +8,7 @@ using Dravelin.Galactica.Client.Objects.Net;
 
 #endregion
 
-namespace Dravelin.Galactica.Client.Client.Helpers
+namespace Dravelin.Galactica.Client.Helpers
 {
     #region Classes
 
