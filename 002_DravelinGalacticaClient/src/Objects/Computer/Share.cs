@@ -1,20 +1,5 @@
-using System;
-
 namespace Dravelin.Galactica.Client.Objects.Computer
 {
-	[Serializable]
-	internal abstract class ComputerObject
-	{
-		private string name;
-
-		public string Name
-		{
-			get { return name; }
-			set	{ name = value; }
-		}
-	}
-
-
 	/// <summary>
 	/// Not marked Serializable itself, even though its base class is.
 	/// </summary>
@@ -28,5 +13,4 @@ namespace Dravelin.Galactica.Client.Objects.Computer
 			set	{ path = value; }
 		}
 	}
-
 }
