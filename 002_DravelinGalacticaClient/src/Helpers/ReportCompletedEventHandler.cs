@@ -1,11 +1,3 @@
-using System.Xml.XPath;
-using System.Xml.Xsl;
-using System.Management;
-
-using Dravelin.Shared;
-using Dravelin.Shared.Utils;
-
-
 namespace Dravelin.Galactica.Client.Helpers
 {
 	internal delegate void ReportCompletedEventHandler
