@@ -737,7 +737,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
 
             // "Once" has item value 0. An end date means nothing for a single run, so both end
             // controls are disabled for it.
-            endCheckBox.Enabled = endDateBox.Enabled = !((int)runRadioGroup.Value == 0);
+            endCheckBox.Enabled = endDateBox.Enabled = (int)runRadioGroup.Value != (int)JobRecurrenceType.Once;
 
             // Start the combos on their first item. DataChanged and UpdateData unbox Value with
             // (int), and that throws if Value is null.
@@ -963,7 +963,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
             // The tab index comes from the radio value, so tab order must match the run item
             // values 0 to 4.
             timeOptionsTabControl.SelectedTab = timeOptionsTabControl.Tabs[value];
-            endCheckBox.Enabled = !((int)runRadioGroup.Value == 0);
+            endCheckBox.Enabled = (int)runRadioGroup.Value != (int)JobRecurrenceType.Once;
             // The date box is usable only when an end applies and is ticked.
             endDateBox.Enabled = endCheckBox.Enabled && endCheckBox.Checked;
         }
