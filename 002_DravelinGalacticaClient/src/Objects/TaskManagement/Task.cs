@@ -28,17 +28,14 @@ namespace Dravelin.Galactica.Client.Objects.TaskManagement {
 			set { state = value; }
 		}
 
-		/// <summary>
-		/// The field holds the value; Information_ is the property that exposes it.
-		/// </summary>
-		private string Information;
+		private string information;
 
 		/// <summary>
 		/// Information about the current task
 		/// </summary>
-		internal string Information_ {
-			get { return Information; }
-			set { Information = value; }
+		internal string Information {
+			get { return information; }
+			set { information = value; }
 		}
 	}
 }
