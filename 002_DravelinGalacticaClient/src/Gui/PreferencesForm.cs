@@ -185,7 +185,7 @@ namespace Dravelin.Galactica.Client.Gui
                             // The account and password are checked before ChangeServiceAccount is
                             // called, so the service is never switched to credentials that fail
                             // this check.
-                            if (!(CredentialsChecker.UserExist(textBoxAccountName.Text, textBoxPassword.Text))) 
+                            if (!CredentialsChecker.UserExist(textBoxAccountName.Text, textBoxPassword.Text)) 
                             {
                                 InvMessageBox.ShowWarning(this, Translator.GetString("Credentials_ErrorAccount"), MainForm.Instance().StandardDialogTitle);
                                 textBoxAccountName.Focus();       
