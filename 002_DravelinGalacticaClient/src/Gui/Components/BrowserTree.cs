@@ -141,25 +141,25 @@ namespace Dravelin.Galactica.Client.Gui.Components
                 return;
             }
 
-            UltraTreeNode ultra = this.GetNodeFromPoint(e.Location);
-            if (ultra != null)
+            UltraTreeNode node = this.GetNodeFromPoint(e.Location);
+            if (node != null)
             {
                 // Each supported Tag gives its path as a string for the drag. These checks are not
                 // exclusive, so a Tag matching more than one type starts more than one drag.
-                if (ultra.Tag is SharedFile)
+                if (node.Tag is SharedFile)
                 {
-                    SharedFile file = ultra.Tag as SharedFile;
+                    SharedFile file = node.Tag as SharedFile;
                     this.DoDragDrop(file.Path2File, System.Windows.Forms.DragDropEffects.Copy);
                 }
-                if (ultra.Tag is SharedFolder)
+                if (node.Tag is SharedFolder)
                 {
-                    SharedFolder fld = ultra.Tag as SharedFolder;
+                    SharedFolder fld = node.Tag as SharedFolder;
                     this.DoDragDrop(fld.NetResource.RemoteName, System.Windows.Forms.DragDropEffects.Copy);
                 }
 
-                if (ultra.Tag is RemoteDirecory)
+                if (node.Tag is RemoteDirecory)
                 {
-                    RemoteDirecory fld = ultra.Tag as RemoteDirecory;
+                    RemoteDirecory fld = node.Tag as RemoteDirecory;
                     this.DoDragDrop(fld.FullPath, System.Windows.Forms.DragDropEffects.Copy);
                 }
             }
@@ -759,9 +759,9 @@ namespace Dravelin.Galactica.Client.Gui.Components
                 {   
                     // A folder that holds a .vmc or .vmx file directly is shown as a Repository.
                     // Checking it costs one directory listing per folder.
-                    bool flagDirectory = CheckForRepository(remDir.FullPath);
+                    bool isRepository = CheckForRepository(remDir.FullPath);
                     Image folderImage;
-                    if (flagDirectory)
+                    if (isRepository)
                     {
                         folderImage = GuiResources.Tree("repository");
                         

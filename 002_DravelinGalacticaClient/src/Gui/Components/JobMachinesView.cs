@@ -161,14 +161,14 @@ namespace Dravelin.Galactica.Client.Gui.Components
 
 			if( null != repositories )
 			{
-				foreach (var repoitroyId in repositories)
+				foreach (var repositoryId in repositories)
 				{
-					IProject project = RemotingHelper.Instance().Server.GetProject(repoitroyId.ProjectID);
-					IRepository repository = project == null ? null : project.GetRepository(repoitroyId.RepositoryID);
+					IProject project = RemotingHelper.Instance().Server.GetProject(repositoryId.ProjectID);
+					IRepository repository = project == null ? null : project.GetRepository(repositoryId.RepositoryID);
 					if( repository == null )
 						continue;
 
-					AddNode(repoitroyId, project.Name, repository.FolderPath, false);
+					AddNode(repositoryId, project.Name, repository.FolderPath, false);
 				}
 			}
 

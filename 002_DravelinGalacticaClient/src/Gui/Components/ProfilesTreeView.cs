@@ -350,9 +350,9 @@ namespace Dravelin.Galactica.Client.Gui.Components
         /// </summary>
         private bool isExistNodeName(string name, UltraTreeNode node)
         {
-            foreach (UltraTreeNode node_ in this.Nodes)
+            foreach (UltraTreeNode rootNode in this.Nodes)
             {
-                if (node_.Text == name && node != node_)
+                if (rootNode.Text == name && node != rootNode)
                     return true;
             }
 

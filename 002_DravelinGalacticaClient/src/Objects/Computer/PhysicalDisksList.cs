@@ -28,8 +28,8 @@ namespace Dravelin.Galactica.Client.Objects.Computer
         public object Clone()
         {
             PhysicalDisksList physicalDisks = new PhysicalDisksList();
-            foreach (PhysicalDisk physicalDisk1 in this)
-                physicalDisks.Add((PhysicalDisk)physicalDisk1.Clone());
+            foreach (PhysicalDisk physicalDisk in this)
+                physicalDisks.Add((PhysicalDisk)physicalDisk.Clone());
             return physicalDisks;
         }
     }
