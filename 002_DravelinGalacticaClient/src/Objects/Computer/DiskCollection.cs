@@ -105,9 +105,9 @@ namespace Dravelin.Galactica.Client.Objects.Computer
 			{
 				// In Win32_LogicalDisk, DriveType 4 marks network drives.
 				string selectAll = skipNetworkDrives ? "Select * from Win32_LogicalDisk where DriveType<>4" : "Select * from Win32_LogicalDisk";
-				ObjectQuery[] queryies = new ObjectQuery[1]{new SelectQuery(selectAll)};
+				ObjectQuery[] queries = new ObjectQuery[1]{new SelectQuery(selectAll)};
 
-				foreach(ObjectQuery query in queryies)
+				foreach(ObjectQuery query in queries)
 				{
 					using (ManagementObjectSearcher mos = new ManagementObjectSearcher(query))
 					{
