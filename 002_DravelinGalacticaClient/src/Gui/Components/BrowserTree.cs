@@ -14,7 +14,6 @@ using Dravelin.Galactica.Client.Utils;
 using Dravelin.Galactica.Client.Objects;
 using Dravelin.Galactica.Client.Objects.Net;
 using Dravelin.Galactica.Client.Objects.TaskManagement;
-using Dravelin.Galactica.Client.Client.Helpers;
 using Dravelin.Galactica.Client.Objects.Computer;
 using Dravelin.Galactica.Client.Helpers;
 using Dravelin.Shared.Utils;
@@ -142,25 +141,25 @@ namespace Dravelin.Galactica.Client.Gui.Components
                 return;
             }
 
-            UltraTreeNode ultra = this.GetNodeFromPoint(e.Location);
-            if (ultra != null)
+            UltraTreeNode node = this.GetNodeFromPoint(e.Location);
+            if (node != null)
             {
                 // Each supported Tag gives its path as a string for the drag. These checks are not
                 // exclusive, so a Tag matching more than one type starts more than one drag.
-                if (ultra.Tag is SharedFile)
+                if (node.Tag is SharedFile)
                 {
-                    SharedFile file = ultra.Tag as SharedFile;
+                    SharedFile file = node.Tag as SharedFile;
                     this.DoDragDrop(file.Path2File, System.Windows.Forms.DragDropEffects.Copy);
                 }
-                if (ultra.Tag is SharedFolder)
+                if (node.Tag is SharedFolder)
                 {
-                    SharedFolder fld = ultra.Tag as SharedFolder;
+                    SharedFolder fld = node.Tag as SharedFolder;
                     this.DoDragDrop(fld.NetResource.RemoteName, System.Windows.Forms.DragDropEffects.Copy);
                 }
 
-                if (ultra.Tag is RemoteDirecory)
+                if (node.Tag is RemoteDirecory)
                 {
-                    RemoteDirecory fld = ultra.Tag as RemoteDirecory;
+                    RemoteDirecory fld = node.Tag as RemoteDirecory;
                     this.DoDragDrop(fld.FullPath, System.Windows.Forms.DragDropEffects.Copy);
                 }
             }
@@ -274,19 +273,19 @@ namespace Dravelin.Galactica.Client.Gui.Components
                 }
                 if (main.Tag == "Network")
                 {
-                    e.Result = Dravelin.Galactica.Client.Client.Helpers.NetResourcesHelper.GetDomains();
+                    e.Result = NetResourcesHelper.GetDomains();
                     return;
                 }
             }
 
             if (e.Argument is Domain)
             {
-                e.Result = Dravelin.Galactica.Client.Client.Helpers.NetResourcesHelper.GetComputers(e.Argument as Domain);
+                e.Result = NetResourcesHelper.GetComputers(e.Argument as Domain);
                 return;
             }
             if (e.Argument is Computer)
             {
-                e.Result = Dravelin.Galactica.Client.Client.Helpers.NetResourcesHelper.GetSharedFolders(e.Argument as Computer);
+                e.Result = NetResourcesHelper.GetSharedFolders(e.Argument as Computer);
                 return;
             }
             if (e.Argument is SharedFolder)        
@@ -760,9 +759,9 @@ namespace Dravelin.Galactica.Client.Gui.Components
                 {   
                     // A folder that holds a .vmc or .vmx file directly is shown as a Repository.
                     // Checking it costs one directory listing per folder.
-                    bool flagDirectory = CheckForRepository(remDir.FullPath);
+                    bool isRepository = CheckForRepository(remDir.FullPath);
                     Image folderImage;
-                    if (flagDirectory)
+                    if (isRepository)
                     {
                         folderImage = GuiResources.Tree("repository");
                         
