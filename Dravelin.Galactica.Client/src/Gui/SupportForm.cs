@@ -368,7 +368,7 @@ namespace Dravelin.Galactica.Client.Gui
             else
             {
                 UpdateUI(true);
-                Exception error = (Exception) e.Error;
+                Exception error = e.Error;
                 // Only InvException is reported in the dialog, with the client and tools log
                 // locations substituted into the translated text. Any other error is rethrown.
                 if (error is InvException)

@@ -711,7 +711,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
                     // are copied into new nodes. A MainNode is kept as the tag so later loads can
                     // read its Tag.
                     Image nodeImage = (Image)node.LeftImages.GetItem(0);
-                    MainNode main = (MainNode)node as MainNode;
+                    MainNode main = (MainNode)node;
                     AppendNode(null, main.DisplayName, nodeImage, node);
                 }
                 else

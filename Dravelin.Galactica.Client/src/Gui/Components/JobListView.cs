@@ -184,7 +184,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
 				JobListViewItem currentJobItem = CurrentItem;
 				if( null == currentJobItem )
 					return null;
-				return (IJob)currentJobItem.Job;
+				return currentJobItem.Job;
 			}
 		}
 
@@ -374,7 +374,7 @@ namespace Dravelin.Galactica.Client.Gui.Components
 			foreach( JobListViewItem item in Items )
 				if( item.CheckState == CheckState.Checked )
 				{
-					IJob job = (IJob)item.Job;
+					IJob job = item.Job;
 					jobIds.Add( job.ID );
 				}
 			return jobIds;
