@@ -75,9 +75,8 @@ namespace Dravelin.Galactica.Client.Objects.Computer
 
 					this.Description = mo["Description"].ToString();
 				}
-				catch (Exception exp)
+				catch (Exception)
 				{
-					string mes = exp.Message;
 				}
 				finally
 				{
